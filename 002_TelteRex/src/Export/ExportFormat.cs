@@ -1,0 +1,10 @@
+namespace TelteRex.Export
+{
+    /// <summary>
+    /// Output formats for exported analysis results.
+    /// </summary>
+    public enum ExportFormat
+    {
+        Excel, XML, CSV
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+
+namespace WellarexCodeCloneDetector
+{
+
+    /// <summary>
+    /// Keeps line ranges of one type and merges overlapping ones so shared lines count once.
+    /// </summary>
+    class LineCounter
+    {
+        private List<Lines> linesList = new List<Lines>();
+
+        internal void addLines(Lines lines)
+        {
+            bool isResolved = false;
+            foreach (Lines line in linesList)
+            {
+                // New range starts inside an existing one, so the existing end is extended.
+                if ((line.start <= lines.start) && (line.end >= lines.start))
+                {
+                    if (line.end < lines.end)
+                    {
+                        line.end = lines.end;
+                    }
+                    isResolved = true;
+                    break;
+                }
+                else if ((lines.start < line.start) && (lines.end >= line.start))
+                {
+                    if (line.start > lines.start)
+                    {
+
+                        line.start = lines.start;
+                    }
+                    isResolved = true;
+                    break;
+                }
+
+            }
+            if (!isResolved)
+            {
+                linesList.Add(lines);
+            }
+        }
+
+        internal double getLineCount()
+        {
+            double lineCount = 0;
+            foreach (Lines lines in linesList)
+            {
+                // Ranges are inclusive, so 3 to 7 counts 5 lines.
+                lineCount += lines.end - lines.start + 1;
+            }
+            return lineCount;
+        }
+    }
+}

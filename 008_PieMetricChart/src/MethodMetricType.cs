@@ -1,0 +1,12 @@
+namespace PieMetricChart
+{
+    /// <summary>
+    /// The metric carried in a query raised from a method pie.
+    /// </summary>
+    public enum MethodMetricType
+    {
+        LOC,
+        CC,
+        PC
+    }
+}

@@ -1,0 +1,55 @@
+using System.Windows;
+using System.Windows.Controls;
+using TelteRex.MetricsNS;
+
+namespace PieMetricChart
+{
+    /// <summary>
+    /// Pie that bands classes by their nof value.
+    /// </summary>
+    class NofPie : ClassMetricsPie
+    {
+        const int GREEN_THRESHOLD = 15;
+        const int YELLOW_THRESHOLD = 20;
+        const int ORANGE_THRESHOLD = 30;
+
+        public NofPie(DrawingParams drawParams, PieChartControl pieChartControl)
+        {
+            this.drawParams = drawParams;
+            this.pieChartControl = pieChartControl;
+            this.metricType = MetricType.NOF;
+
+            // Green ranges from 5 to 20 and yellow from 15 to 30, so the thresholds can be moved
+            // past each other.
+            this.greenMin = 5;
+            this.greenMax = 20;
+            this.greenCurrent = GREEN_THRESHOLD;
+            this.tickFrequency = 1;
+
+            this.yellowMin = 15;
+            this.yellowMax = 30;
+            this.yellowCurrent = YELLOW_THRESHOLD;
+
+            this.orangeMin = 20;
+            this.orangeMax = 45;
+            this.orangeCurrent = ORANGE_THRESHOLD;
+        }
+
+        /// <summary>
+        /// Band edges are inclusive at the top. With the defaults, up to 15 is green, 16 to 20 is
+        /// yellow, 21 to 30 is orange and above 30 is red.
+        /// </summary>
+        public override void populate(ClassMetricsItem classMetricsItem)
+        {
+
+            if (classMetricsItem.nof <= greenCurrent)
+                greenCount++;
+            if (classMetricsItem.nof > greenCurrent && classMetricsItem.nof <= yellowCurrent)
+                yellowCount++;
+            if (classMetricsItem.nof > yellowCurrent && classMetricsItem.nof <= orangeCurrent)
+                orangeCount++;
+            if (classMetricsItem.nof > orangeCurrent)
+                redCount++;
+        }
+    }
+}

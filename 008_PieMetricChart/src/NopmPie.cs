@@ -1,0 +1,54 @@
+using System.Windows;
+using System.Windows.Controls;
+using TelteRex.MetricsNS;
+
+namespace PieMetricChart
+{
+    /// <summary>
+    /// Pie that bands classes by their nopm value.
+    /// </summary>
+    class NopmPie : ClassMetricsPie
+    {
+        const int GREEN_THRESHOLD = 15;
+        const int YELLOW_THRESHOLD = 20;
+        const int ORANGE_THRESHOLD = 30;
+
+        public NopmPie(DrawingParams drawParams, PieChartControl pieChartControl)
+        {
+            this.drawParams = drawParams;
+            this.pieChartControl = pieChartControl;
+            this.metricType = MetricType.NOPM;
+
+            // Green ranges from 2 to 20 and yellow from 15 to 30, so the thresholds can be moved
+            // past each other.
+            this.greenMin = 2;
+            this.greenMax = 20;
+            this.greenCurrent = GREEN_THRESHOLD;
+            this.tickFrequency = 1;
+
+            this.yellowMin = 15;
+            this.yellowMax = 30;
+            this.yellowCurrent = YELLOW_THRESHOLD;
+
+            this.orangeMin = 20;
+            this.orangeMax = 45;
+            this.orangeCurrent = ORANGE_THRESHOLD;
+        }
+
+        /// <summary>
+        /// Band edges are inclusive at the top. With the defaults, up to 15 is green, 16 to 20 is
+        /// yellow, 21 to 30 is orange and above 30 is red.
+        /// </summary>
+        public override void populate(ClassMetricsItem classMetricsItem)
+        {
+            if (classMetricsItem.nopm <= greenCurrent)
+                greenCount++;
+            if (classMetricsItem.nopm > greenCurrent && classMetricsItem.nopm <= yellowCurrent)
+                yellowCount++;
+            if (classMetricsItem.nopm > yellowCurrent && classMetricsItem.nopm <= orangeCurrent)
+                orangeCount++;
+            if (classMetricsItem.nopm > orangeCurrent)
+                redCount++;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace PieMetricChart
+{
+    /// <summary>
+    /// The four bands, from lowest metric values to highest.
+    /// </summary>
+    public enum PieType
+    {
+        GREEN,
+        YELLOW,
+        ORANGE,
+        RED
+    }
+}

@@ -18,7 +18,7 @@ namespace TelteRex
             // Group 2 captures the project path ending in .csproj.
             var re = new System.Text.RegularExpressions.Regex("Project\\(\"\\{[\\w-]*\\}\"\\) = \"([\\w _]*.*)\", \"(.*\\.csproj)\"", System.Text.RegularExpressions.RegexOptions.Compiled);
             var matches = re.Matches(solutionText).Cast<System.Text.RegularExpressions.Match>();
-            var projects = matches.Select(x => x.Groups[2].Value).ToList();
+            var projects = matches.Select(x => x.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar)).ToList();
             for (int i = 0; i < projects.Count; i++)
             {
                 if (Path.IsPathRooted(projects[i]) == false)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Wellarex.Core.Helpers;
 using TelteRex.TrendAnalysis;
 
 namespace WellarexConsole

@@ -1,5 +1,4 @@
 using System;
-using Wellarex;
 using IxteNor;
 
 namespace WellarexConsole
@@ -11,6 +10,7 @@ namespace WellarexConsole
         /// </summary>
         static void Main(string[] args)
         {
+            Microsoft.Build.Locator.MSBuildLocator.RegisterDefaults();
             WellarexConsole wellarexConsole = new WellarexConsole();
 
             // Without this check, interpretInputAgrs would receive an empty array, so usage is

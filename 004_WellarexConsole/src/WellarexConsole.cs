@@ -531,7 +531,7 @@ namespace WellarexConsole
             batchOptions.selectedProjectsList = new List<SelectedProjects>();
             foreach (String version in batchOptions.versionList)
             {
-                string versionFolderPath = batchOptions.tempFolderPath + @"\" +  getVersion(version);
+                string versionFolderPath = Path.Combine(batchOptions.tempFolderPath, getVersion(version));
                 string[] files = Directory.GetFiles(versionFolderPath, @"*.csproj", SearchOption.AllDirectories);
                 SelectedProjects selectedProject = new SelectedProjects();
                 selectedProject.version = getVersion(version);
@@ -551,7 +551,7 @@ namespace WellarexConsole
             {
                 // Sets the process working directory to each copy, so the git checkout runs inside
                 // that copy.
-                Directory.SetCurrentDirectory(batchOptions.tempFolderPath + @"\" + getVersion(version));
+                Directory.SetCurrentDirectory(Path.Combine(batchOptions.tempFolderPath, getVersion(version)));
                 switchToAppropriateVersion(version);
             }
         }
@@ -562,8 +562,8 @@ namespace WellarexConsole
         /// </summary>
         private void switchToAppropriateVersion(string version)
         {
-            string path = batchOptions.tempFolderPath + @"\" + getVersion (version);
-            string gitBashCommandFile = batchOptions.tempFolderPath + @"\" + getVersion(version) + @"\temp.sh";
+            string path = Path.Combine(batchOptions.tempFolderPath, getVersion (version));
+            string gitBashCommandFile = Path.Combine(batchOptions.tempFolderPath, getVersion(version), "temp.sh");
                       
             File.WriteAllText(gitBashCommandFile, "");
           
@@ -608,7 +608,7 @@ namespace WellarexConsole
             Console.Out.WriteLine("Copying the specified git repo in the temp folder..");
             foreach (String version in batchOptions.versionList)
             {
-                string path = batchOptions.tempFolderPath + @"\" + getVersion(version);
+                string path = Path.Combine(batchOptions.tempFolderPath, getVersion(version));
                 DirectoryInfo destination = new DirectoryInfo(path);
                 DirectoryInfo source = new DirectoryInfo(batchOptions.gitRepoPath);
                 CopyAll(source, destination);
@@ -749,7 +749,7 @@ namespace WellarexConsole
         /// </summary>
         private string[] getAllVersions()
         {           
-            string gitBashCommandFile = batchOptions.gitRepoPath + @"\temp.sh";
+            string gitBashCommandFile = Path.Combine(batchOptions.gitRepoPath, "temp.sh");
             //write to file the contents that will be passed to the bash
             File.WriteAllText(gitBashCommandFile, "");
             //put git commands in the bash file
@@ -757,7 +757,7 @@ namespace WellarexConsole
             sw.WriteLine("#!/bin/bash");
             // Git bash expects forward slashes, so Windows backslashes are replaced.
             sw.WriteLine("cd " + quoteForBash(batchOptions.gitRepoPath.Replace('\\', '/')));
-            String logFileName = batchOptions.gitRepoPath + @"\log.txt";
+            String logFileName = Path.Combine(batchOptions.gitRepoPath, "log.txt");
             logFileName = logFileName.Replace('\\', '/');
             Logger.getInstance().log("WellarexConsole - writing to log file:" + logFileName);
             sw.WriteLine("git log --pretty=format:\"%H\">" + quoteForBash(logFileName));
@@ -1066,7 +1066,7 @@ namespace WellarexConsole
 
         private void validateLicense()
         {
-            License license = new License();
+            TelteRex.Licensing.License license = new TelteRex.Licensing.License();
             if (!license.verify())
             {
                 Console.Out.WriteLine("Wellarex:The application could not find a valid license or the license has expired.");
@@ -1146,7 +1146,7 @@ namespace WellarexConsole
             {
                 return null;
             }
-            int slashIndex = solutionPath.LastIndexOf(@"\");
+            int slashIndex = solutionPath.LastIndexOf(Path.DirectorySeparatorChar);
             if (slashIndex < 0)
             {
                 return solutionPath;
@@ -1171,7 +1171,7 @@ namespace WellarexConsole
                 // .csproj. Other project types and solution folders do not match.
                 var projectRegex = new Regex("Project\\(\"\\{[\\w-]*\\}\"\\) = \"([\\w _]*.*)\", \"(.*\\.csproj)\"", RegexOptions.Compiled);
                 var projectMatches = projectRegex.Matches(content).Cast<Match>();
-                var projectPaths = projectMatches.Select(x => x.Groups[2].Value).ToList();
+                var projectPaths = projectMatches.Select(x => x.Groups[2].Value.Replace('\\', Path.DirectorySeparatorChar)).ToList();
                 for (var i = 0; i < projectPaths.Count; i++)
                 {
                     if (!Path.IsPathRooted(projectPaths[i]))

@@ -11,7 +11,8 @@ namespace IxteNor
         private const bool LOGALL_ENABLED = true;
         private const string CONFIG_FILE = "Wellarex.config";
         private const string LOG_FOLDER_STR = "Log folder path";
-        private const string DEFAULT_LOG_PATH = "c:\\Wellarex\\Logs";
+        // On a machine whose paths are not Windows paths, the logs go to the temp folder instead.
+        private static readonly string DEFAULT_LOG_PATH = Path.DirectorySeparatorChar == '\\' ? "c:\\Wellarex\\Logs" : Path.Combine(Path.GetTempPath(), "Wellarex", "Logs");
         private StreamWriter writer;
         private static Logger logger;
         private string logFileName;
@@ -24,7 +25,7 @@ namespace IxteNor
                 initializeLogFileName();
                 // Creates or empties the session file up front; if this throws, logFolderPath may
                 // stay null and later log calls fail silently in their own catch.
-                File.WriteAllText(logFolderPath +"\\"+ logFileName, "");
+                File.WriteAllText(Path.Combine(logFolderPath, logFileName), "");
             }
             catch (UnauthorizedAccessException ex)
             {
@@ -66,7 +67,7 @@ namespace IxteNor
             try {
                 string configPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 if (configPath != null) {
-                    using (StreamReader reader = File.OpenText(configPath + "\\" + CONFIG_FILE))
+                    using (StreamReader reader = File.OpenText(Path.Combine(configPath, CONFIG_FILE)))
                     {
                         while (!reader.EndOfStream)
                         {
@@ -111,7 +112,7 @@ namespace IxteNor
             {
                 // Reopens and closes the file on every line so each entry is flushed immediately;
                 // write failures are swallowed.
-                writer = File.AppendText(logFolderPath +"\\"+ logFileName);
+                writer = File.AppendText(Path.Combine(logFolderPath, logFileName));
                 writer.WriteLine(DateTime.Now.ToString() + " - " + logText + "\r\n");
                 writer.Close();
             }
@@ -136,7 +137,7 @@ namespace IxteNor
         public String getFileName()
         {
             if (logFolderPath != null && logFileName != null)
-                return logFolderPath + "\\" + logFileName;
+                return Path.Combine(logFolderPath, logFileName);
             else
                 return "log.txt";
         }

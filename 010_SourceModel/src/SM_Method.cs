@@ -2,6 +2,7 @@ namespace SourceModel
 {
     using ICSharpCode.NRefactory.CSharp;
     using ICSharpCode.NRefactory.CSharp.Resolver;
+    using ICSharpCode.NRefactory.CSharp.TypeSystem;
     using ICSharpCode.NRefactory.Semantics;
     using ICSharpCode.NRefactory.TypeSystem;
     using Microsoft.Build.Evaluation;

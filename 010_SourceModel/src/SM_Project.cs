@@ -165,7 +165,7 @@ namespace SourceModel
                 {
                     string path = item.EvaluatedInclude;
                     int startIndex = 0, endIndex = path.Length;
-                    startIndex = path.LastIndexOf("\\") + 1;
+                    startIndex = path.Replace('\\', Path.DirectorySeparatorChar).LastIndexOf(Path.DirectorySeparatorChar) + 1;
                     endIndex = path.IndexOf(".csproj");
                     // A missing ".csproj" (-1), or one at position 0, makes the name run to the
                     // end of the path.
@@ -193,7 +193,7 @@ namespace SourceModel
 
             if (projectPathForName != null)
             {
-                string[] splittedStrings = projectPathForName.Split('\\');
+                string[] splittedStrings = projectPathForName.Split(Path.DirectorySeparatorChar);
                 if (splittedStrings.Length > 0)
                     return splittedStrings[splittedStrings.Length - 1];
             }
@@ -237,7 +237,7 @@ namespace SourceModel
             foreach (ProjectItem item in p.GetItems("Compile"))
             {
                 // Compile includes are relative to the project directory.
-                SM_SourceFile sourceFile = new SM_SourceFile(this, Path.Combine(p.DirectoryPath, item.EvaluatedInclude),
+                SM_SourceFile sourceFile = new SM_SourceFile(this, Path.Combine(p.DirectoryPath, item.EvaluatedInclude.Replace('\\', Path.DirectorySeparatorChar)),
                     compilerSettings);
                 sourceFiles.Add(sourceFile);
             }
@@ -257,7 +257,7 @@ namespace SourceModel
                 string assemblyFile = null;
                 if (item.HasMetadata("HintPath"))
                 {
-                    assemblyFile = Path.Combine(prj.DirectoryPath, item.GetMetadataValue("HintPath"));
+                    assemblyFile = Path.Combine(prj.DirectoryPath, item.GetMetadataValue("HintPath").Replace('\\', Path.DirectorySeparatorChar));
 
                     if (!File.Exists(assemblyFile))
                         assemblyFile = null;

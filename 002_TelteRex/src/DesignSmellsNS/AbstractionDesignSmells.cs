@@ -332,7 +332,7 @@ namespace TelteRex.DesignSmellsNS
             List<SM_Method> publicMethods = new List<SM_Method>();
             foreach (SM_Method method in type.getMethodList())
             {
-                if (method.getAccessibility() == Accessibility.Public && !method.isConstructor())
+                if (method.getAccessibility() == SourceModel.Accessibility.Public && !method.isConstructor())
                 {
                     publicMethods.Add(method);
                 }

@@ -183,7 +183,7 @@ namespace TelteRex.DesignSmellsNS
             List<String> stringList = new List<String>();
             foreach (SM_Field field in type.getFieldList())
             {
-                if (field.getAccessibility() == Accessibility.PUBLIC && field.isStatic() && !field.isConst() && !field.isReadOnly())
+                if (field.getAccessibility() == SourceModel.Accessibility.Public && field.isStatic() && !field.isConst() && !field.isReadOnly())
                 {
                     stringList.Add(field.getName());
                 }
@@ -197,7 +197,7 @@ namespace TelteRex.DesignSmellsNS
             List<String> stringList = new List<String>();
             foreach (SM_Field field in type.getFieldList())
             {
-                if (field.getAccessibility() == Accessibility.PUBLIC && !field.isConst() && !field.isReadOnly())
+                if (field.getAccessibility() == SourceModel.Accessibility.Public && !field.isConst() && !field.isReadOnly())
                 {
                     stringList.Add(field.getName());
                 }

@@ -238,7 +238,7 @@ namespace TelteRex.DesignSmellsNS
             List<SM_Method> publicMethods = new List<SM_Method>();
             foreach (SM_Method sm in type.getMethodList())
             {
-                if (sm.getAccessibility() == Accessibility.PUBLIC)
+                if (sm.getAccessibility() == SourceModel.Accessibility.Public)
                 {
                     publicMethods.Add(sm);
                 }

@@ -192,7 +192,7 @@ namespace TelteRex.Export
                 // format, whose sheets hold at most 65,536 rows. In this path every project
                 // appends to the same eight sheets.
                 if (exportProperties.exportFileName == null)
-                    exlWorkBook.SaveAs(folderPath + "\\Wellarex_" + solutionName + ".xls", MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
+                    exlWorkBook.SaveAs(System.IO.Path.Combine(folderPath, "Wellarex_" + solutionName + ".xls"), MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
                 else
                     exlWorkBook.SaveAs(exportProperties.exportFileName, MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
                  
@@ -243,7 +243,7 @@ namespace TelteRex.Export
         {
             if (solutionPath == null) { return null; }
 
-            int i = solutionPath.LastIndexOf("\\");
+            int i = solutionPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 
             if (i < 0)
             {
@@ -690,7 +690,7 @@ namespace TelteRex.Export
                 #region Store the analyzed projects into an Excel workbook and release all the objects
                 // Each project is written to folderPath\Wellarex_<project>.xls, and exportFileName
                 // is not used in this path.
-                exlWorkBook.SaveAs(folderPath + "\\Wellarex_" + prj.name + ".xls", MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
+                exlWorkBook.SaveAs(System.IO.Path.Combine(folderPath, "Wellarex_" + prj.name + ".xls"), MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
                 exlWorkBook.Close(true, missing, missing);
                 exlApp.Quit();
                 releaseObject(exlWorkBook);

@@ -43,10 +43,9 @@ namespace TelteRex.Export
             {
                 if (aProject.isChecked)
                 {
-                    // The separator is a hard-coded backslash, so folderPath should not end with
-                    // one. A project name holding characters that are illegal in a path makes
+                    // A project name holding characters that are illegal in a path makes
                     // XmlWriter.Create throw.
-                    xmlWriter = XmlWriter.Create(exProperties.folderPath + @"\Wellarex_" + aProject.name + ".xml");
+                    xmlWriter = XmlWriter.Create(System.IO.Path.Combine(exProperties.folderPath, "Wellarex_" + aProject.name + ".xml"));
                     xmlWriter.WriteStartDocument();
                     xmlWriter.WriteStartElement("SmellsAndMetrics");
                     xmlWriter.WriteAttributeString("DetectedBy", "Wellarex");

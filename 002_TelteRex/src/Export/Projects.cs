@@ -1,5 +1,4 @@
 using IxteNor;
-using IxteNor.Export;
 using System.ComponentModel;
 
 namespace TelteRex.Export {

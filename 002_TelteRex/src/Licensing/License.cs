@@ -41,7 +41,7 @@ namespace TelteRex.Licensing
             try
             {
                 string path = removeFileName(Assembly.GetExecutingAssembly().Location);
-                LicFile file = new LicFile(path + @"\wellarex.license");
+                LicFile file = new LicFile(Path.Combine(path, "wellarex.license"));
                 file.read(out decryptedData);
             }
             catch (IOException)
@@ -75,7 +75,7 @@ namespace TelteRex.Licensing
         {
            try
            {
-               return path.Substring(0, path.LastIndexOf(@"\"));
+               return path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
            }
            catch (Exception)
            {

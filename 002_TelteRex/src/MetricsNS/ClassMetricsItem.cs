@@ -57,7 +57,7 @@ namespace TelteRex.MetricsNS
             int count = 0;
             foreach (SM_Method method in type.getMethodList())
             {
-                if (method.getAccessibility() == Accessibility.PUBLIC)
+                if (method.getAccessibility() == SourceModel.Accessibility.Public)
                 {
                     count++;
                 }
@@ -75,7 +75,7 @@ namespace TelteRex.MetricsNS
             int count = 0;
             foreach (SM_Field field in type.getFieldList())
             {
-                if (field.getAccessibility() == Accessibility.PUBLIC)
+                if (field.getAccessibility() == SourceModel.Accessibility.Public)
                 {
                     count++;
                 }

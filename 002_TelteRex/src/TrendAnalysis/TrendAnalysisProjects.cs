@@ -1,4 +1,3 @@
-using DesignSmellsND;
 using TelteRex.DesignSmellsNS;
 using WellarexCodeCloneDetector;
 using IxteNor;
@@ -101,7 +100,7 @@ namespace TelteRex.TrendAnalysis
                 fileName = path.Substring(0, path.Length - ".csproj".Length);
             }
             if (fileName != null) {
-                string[] chars = fileName.Split('\\');
+                string[] chars = fileName.Split(System.IO.Path.DirectorySeparatorChar);
                 if (chars.Length > 0)
                 {
                     return chars[chars.Length - 1];

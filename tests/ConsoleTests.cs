@@ -1,0 +1,75 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace Wellarex.Tests
+{
+    public class ConsoleTests
+    {
+        [Fact]
+        public void xmlExportHoldsTheMetricsAndSmellsOfBothProjects()
+        {
+            string folder = ConsoleRunner.newFolder();
+            string sln = ConsoleRunner.copySample(folder);
+            string xml = Path.Combine(folder, "out.xml");
+
+            var (exitCode, output) = ConsoleRunner.run(folder, sln, "-X", xml);
+
+            Assert.Equal(0, exitCode);
+            Assert.Contains("Processing complete.", output);
+            XDocument doc = XDocument.Load(xml);
+            var classes = doc.Descendants("ClassMetric").ToDictionary(e => (string)e.Attribute("Name"));
+            Assert.Equal("7", (string)classes["Level7"].Attribute("DIT"));
+            Assert.Equal("1", (string)classes["Program"].Attribute("FANOUT"));
+            Assert.Equal("9", (string)doc.Descendants("MethodMetric").Single(e => (string)e.Attribute("Name") == "Shape:area").Attribute("PC"));
+            var implSmells = doc.Descendants("ImplementationSmell").Select(e => (string)e.Element("Name")).ToList();
+            foreach (string smell in new[] { "Empty Catch Block", "Missing Default", "Magic Number", "Long Parameter List", "Virtual Method Call from Constructor" })
+                Assert.Contains(smell, implSmells);
+            var designSmells = doc.Descendants("DesignSmell").Select(e => (string)e.Element("Name")).ToList();
+            Assert.Contains("Deep Hierarchy", designSmells);
+            Assert.Contains("Deficient Encapsulation", designSmells);
+            var namespaces = doc.Descendants("Namespace").Select(e => e.Value).Distinct().ToList();
+            Assert.Contains("Core.Shapes", namespaces);
+            Assert.Contains("App", namespaces);
+            Assert.Contains(doc.Descendants("File"), f => f.Value == Path.Combine(folder, "Sample", "Core", "Shapes", "Shape.cs"));
+        }
+
+        [Fact]
+        public void trialRefusesAnApplicationAboveFiftyThousandLines()
+        {
+            string folder = ConsoleRunner.newFolder();
+            Directory.CreateDirectory(Path.Combine(folder, "Big"));
+            File.WriteAllText(Path.Combine(folder, "Big", "Big.csproj"),
+                "<Project ToolsVersion=\"12.0\" xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><Compile Include=\"Big.cs\" /></ItemGroup></Project>");
+            File.WriteAllText(Path.Combine(folder, "Big", "Big.cs"), "namespace Big\n{\n    class Big\n    {\n"
+                + string.Concat(Enumerable.Range(0, 50001).Select(i => "        // " + i + "\n")) + "    }\n}\n");
+            File.WriteAllText(Path.Combine(folder, "Big.sln"),
+                "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Big\", \"Big\\Big.csproj\", \"{33333333-3333-3333-3333-333333333333}\"\nEndProject\n");
+
+            var (exitCode, output) = ConsoleRunner.run(folder, Path.Combine(folder, "Big.sln"), "-X", Path.Combine(folder, "out.xml"));
+
+            Assert.Equal(1, exitCode);
+            Assert.Contains("The trial version allows you to analyze an application lesser than 50000 lines", output);
+            Assert.False(File.Exists(Path.Combine(folder, "out.xml")));
+        }
+
+        [Fact]
+        public void argumentErrorsPrintTheirMessageAndExitWithOne()
+        {
+            string folder = ConsoleRunner.newFolder();
+
+            var (exitCode, output) = ConsoleRunner.run(folder);
+            Assert.Equal(1, exitCode);
+            Assert.Contains("Usage: WellarexConsole <InputArg> [-trend] <ExportOption> <ExportPath>", output);
+
+            (exitCode, output) = ConsoleRunner.run(folder, "a.sln", "-Q", "out");
+            Assert.Equal(1, exitCode);
+            Assert.Contains("Argument error!! Error while processing -Q.", output);
+
+            (exitCode, output) = ConsoleRunner.run(folder, "a.sln", "-X");
+            Assert.Equal(1, exitCode);
+            Assert.Contains("Argument error!! Please specify appropriate arguments.", output);
+        }
+    }
+}

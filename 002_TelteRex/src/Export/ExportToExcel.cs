@@ -854,7 +854,8 @@ namespace TelteRex.Export
         {
             try
             {
-                Marshal.ReleaseComObject(obj);
+                if (Marshal.IsComObject(obj))
+                    Marshal.ReleaseComObject(obj);
                 // This clears only the parameter. The caller's variable still points at the
                 // released wrapper, and COM calls through it throw InvalidComObjectException.
                 obj = null;

@@ -14,7 +14,7 @@ namespace TelteRex.Preferences
     {
         internal static string getPath(string fileName)
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Wellarex", fileName);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Wellarex", fileName);
         }
 
         internal static T read<T>(string fileName) where T : class

@@ -22,7 +22,6 @@ using IxteNor;
 using TelteRex;
 using TelteRex.Export;
 using TelteRex.TrendAnalysis;
-using TelteRex.CommonUtils;
 using TelteRex.Preferences;
 
 namespace Wellarex

@@ -9,8 +9,8 @@ using System.Windows.Media;
 using PieMetricChart;
 using TelteRex;
 using TelteRex.MetricsNS;
+using Utils = IxteNor;
 using System.Globalization;
-using TreeMap;
 
 namespace Wellarex
 {
@@ -64,18 +64,18 @@ namespace Wellarex
             // Each string must name the property that holds the metric given by the enum value
             // next to it. Otherwise a cell shows one metric but is coloured by another metric's
             // limits.
-            configureColumnData(classMetricsDataGrid, "nof", MetricsEnum.nof);
-            configureColumnData(classMetricsDataGrid, "nom", MetricsEnum.nom);
-            configureColumnData(classMetricsDataGrid, "nop", MetricsEnum.nop);
-            configureColumnData(classMetricsDataGrid, "nopf", MetricsEnum.nopf);
-            configureColumnData(classMetricsDataGrid, "nopm", MetricsEnum.nopm);
-            configureColumnData(classMetricsDataGrid, "loc", MetricsEnum.loc);
-            configureColumnData(classMetricsDataGrid, "wmc", MetricsEnum.wmc);
-            configureColumnData(classMetricsDataGrid, "nc", MetricsEnum.nc);
-            configureColumnData(classMetricsDataGrid, "dit", MetricsEnum.dit);
-            configureColumnData(classMetricsDataGrid, "lcom", MetricsEnum.lcom);
-            configureColumnData(classMetricsDataGrid, "fanIn", MetricsEnum.fanIn);
-            configureColumnData(classMetricsDataGrid, "fanOut", MetricsEnum.fanOut);
+            configureColumnData(classMetricsDataGrid, "nof", MetricsEnum.NOF);
+            configureColumnData(classMetricsDataGrid, "nom", MetricsEnum.NOM);
+            configureColumnData(classMetricsDataGrid, "nop", MetricsEnum.NOP);
+            configureColumnData(classMetricsDataGrid, "nopf", MetricsEnum.NOPF);
+            configureColumnData(classMetricsDataGrid, "nopm", MetricsEnum.NOPM);
+            configureColumnData(classMetricsDataGrid, "loc", MetricsEnum.LOC);
+            configureColumnData(classMetricsDataGrid, "wmc", MetricsEnum.WMC);
+            configureColumnData(classMetricsDataGrid, "nc", MetricsEnum.NC);
+            configureColumnData(classMetricsDataGrid, "dit", MetricsEnum.DIT);
+            configureColumnData(classMetricsDataGrid, "lcom", MetricsEnum.LCOM);
+            configureColumnData(classMetricsDataGrid, "fanIn", MetricsEnum.FANIN);
+            configureColumnData(classMetricsDataGrid, "fanOut", MetricsEnum.FANOUT);
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace Wellarex
             pieChart.prepare();
             // Without this, choosing a slice has nothing to call and the grid is never filtered.
             pieChart.queryDelegate = queryExecute;
-            pieChart.show(MetricType.wmc);
+            pieChart.show(MetricType.WMC);
         }
 
         /// <summary>
@@ -142,40 +142,40 @@ namespace Wellarex
             List<ClassMetricsItem> result = null;
             switch (query.metricType)
             {
-                case MetricType.dit:
+                case MetricType.DIT:
                     result = filterList_Dit(metricsList, query);
                     break;
-                case MetricType.fanIn:
+                case MetricType.FANIN:
                     result = filterList_Fanin(metricsList, query);
                     break;
-                case MetricType.fanOut:
+                case MetricType.FANOUT:
                     result = filterList_Fanout(metricsList, query);
                     break;
-                case MetricType.lcom:
+                case MetricType.LCOM:
                     result = filterList_Lcom(metricsList, query);
                     break;
-                case MetricType.loc:
+                case MetricType.LOC:
                     result = filterList_Loc(metricsList, query);
                     break;
-                case MetricType.nc:
+                case MetricType.NC:
                     result = filterList_Nc(metricsList, query);
                     break;
-                case MetricType.nof:
+                case MetricType.NOF:
                     result = filterList_Nof(metricsList, query);
                     break;
-                case MetricType.nom:
+                case MetricType.NOM:
                     result = filterList_Nom(metricsList, query);
                     break;
-                case MetricType.nop:
+                case MetricType.NOP:
                     result = filterList_Nop(metricsList, query);
                     break;
-                case MetricType.nopf:
+                case MetricType.NOPF:
                     result = filterList_Nopf(metricsList, query);
                     break;
-                case MetricType.nopm:
+                case MetricType.NOPM:
                     result = filterList_Nopm(metricsList, query);
                     break;
-                case MetricType.wmc:
+                case MetricType.WMC:
                     result = filterList_Wmc(metricsList, query);
                     break;
             }
@@ -202,7 +202,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.dit <= query.greenThreshold)
@@ -211,7 +211,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.dit > query.greenThreshold && item.dit <= query.yellowThreshold)
@@ -220,7 +220,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.dit > query.yellowThreshold && item.dit <= query.orangeThreshold)
@@ -229,7 +229,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         // The top band has no upper bound, so the largest values always end up
@@ -255,7 +255,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.fanIn <= query.greenThreshold)
@@ -264,7 +264,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.fanIn > query.greenThreshold && item.fanIn <= query.yellowThreshold)
@@ -273,7 +273,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.fanIn > query.yellowThreshold && item.fanIn <= query.orangeThreshold)
@@ -282,7 +282,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.fanIn > query.orangeThreshold)
@@ -304,7 +304,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.fanOut <= query.greenThreshold)
@@ -313,7 +313,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.fanOut > query.greenThreshold && item.fanOut <= query.yellowThreshold)
@@ -322,7 +322,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.fanOut > query.yellowThreshold && item.fanOut <= query.orangeThreshold)
@@ -331,7 +331,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.fanOut > query.orangeThreshold)
@@ -354,7 +354,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.lcom <= query.greenThreshold)
@@ -363,7 +363,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.lcom > query.greenThreshold && item.lcom <= query.yellowThreshold)
@@ -372,7 +372,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.lcom > query.yellowThreshold && item.lcom <= query.orangeThreshold)
@@ -381,7 +381,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.lcom > query.orangeThreshold)
@@ -403,7 +403,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.loc <= query.greenThreshold)
@@ -412,7 +412,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.loc > query.greenThreshold && item.loc <= query.yellowThreshold)
@@ -421,7 +421,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.loc > query.yellowThreshold && item.loc <= query.orangeThreshold)
@@ -430,7 +430,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.loc > query.orangeThreshold)
@@ -452,7 +452,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nop <= query.greenThreshold)
@@ -461,7 +461,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nop > query.greenThreshold && item.nop <= query.yellowThreshold)
@@ -470,7 +470,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nop > query.yellowThreshold && item.nop <= query.orangeThreshold)
@@ -479,7 +479,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nop > query.orangeThreshold)
@@ -501,7 +501,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nc <= query.greenThreshold)
@@ -510,7 +510,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nc > query.greenThreshold && item.nc <= query.yellowThreshold)
@@ -519,7 +519,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nc > query.yellowThreshold && item.nc <= query.orangeThreshold)
@@ -528,7 +528,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nc > query.orangeThreshold)
@@ -549,7 +549,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nof <= query.greenThreshold)
@@ -558,7 +558,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nof > query.greenThreshold && item.nof <= query.yellowThreshold)
@@ -567,7 +567,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nof > query.yellowThreshold && item.nof <= query.orangeThreshold)
@@ -576,7 +576,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nof > query.orangeThreshold)
@@ -598,7 +598,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nom <= query.greenThreshold)
@@ -607,7 +607,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nom > query.greenThreshold && item.nom <= query.yellowThreshold)
@@ -616,7 +616,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nom > query.yellowThreshold && item.nom <= query.orangeThreshold)
@@ -625,7 +625,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nom > query.orangeThreshold)
@@ -647,7 +647,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nopf <= query.greenThreshold)
@@ -656,7 +656,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nopf > query.greenThreshold && item.nopf <= query.yellowThreshold)
@@ -665,7 +665,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nopf > query.yellowThreshold && item.nopf <= query.orangeThreshold)
@@ -674,7 +674,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nopf > query.orangeThreshold)
@@ -696,7 +696,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nopm <= query.greenThreshold)
@@ -705,7 +705,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nopm > query.greenThreshold && item.nopm <= query.yellowThreshold)
@@ -714,7 +714,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nopm > query.yellowThreshold && item.nopm <= query.orangeThreshold)
@@ -723,7 +723,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.nopm > query.orangeThreshold)
@@ -745,7 +745,7 @@ namespace Wellarex
             PieType pieType = query.pieType;
             switch (pieType)
             {
-                case PieType.good:
+                case PieType.GREEN:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.wmc <= query.greenThreshold)
@@ -754,7 +754,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.avg:
+                case PieType.YELLOW:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.wmc > query.greenThreshold && item.wmc <= query.yellowThreshold)
@@ -763,7 +763,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.bad:
+                case PieType.ORANGE:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.wmc > query.yellowThreshold && item.wmc <= query.orangeThreshold)
@@ -772,7 +772,7 @@ namespace Wellarex
                         }
                     }
                     break;
-                case PieType.high:
+                case PieType.RED:
                     foreach (ClassMetricsItem item in metricsList)
                     {
                         if (item.wmc > query.orangeThreshold)
@@ -824,11 +824,11 @@ namespace Wellarex
             TelteRex.DesignSmellsNS.SmellStatus severity = (TelteRex.DesignSmellsNS.SmellStatus)value;
             switch (severity)
             {
-                case TelteRex.DesignSmellsNS.SmellStatus.unjustifiedImtroduction:
+                case TelteRex.DesignSmellsNS.SmellStatus.Introduced:
                     return redBrush;
-                case TelteRex.DesignSmellsNS.SmellStatus.justifiedIntroduction:
+                case TelteRex.DesignSmellsNS.SmellStatus.Remained:
                     return oraBrush;
-                case TelteRex.DesignSmellsNS.SmellStatus.ignoredIntroduction:
+                case TelteRex.DesignSmellsNS.SmellStatus.Removed:
                     return greBrush;
                 // Any status without its own case gets the same brush as an unjustified
                 // introduction.

@@ -190,7 +190,7 @@ namespace Wellarex
         {
             if(exlRadio.IsChecked == true && exlRadio.IsChecked != null)
             {
-                exportFormat = ExportFormat.EXCEL_2003;
+                exportFormat = ExportFormat.Excel;
             }
             if(xmlRadio.IsChecked == true && xmlRadio.IsChecked != null)
             {
@@ -231,7 +231,7 @@ namespace Wellarex
             // The default matches the Excel default in getExporter.
             switch (exportFormat)
             {
-                case ExportFormat.EXCEL_2003:
+                case ExportFormat.Excel:
                     return folderPath + "\\Wellarex_" + solutionName + ".xls";
                 case ExportFormat.XML:
                     return folderPath + "\\Wellarex_" + solutionName + ".xml";
@@ -246,7 +246,7 @@ namespace Wellarex
         {
             switch (exportFormat)
             {
-                case ExportFormat.EXCEL_2003:
+                case ExportFormat.Excel:
                     return new ExportToExcel();
                 case ExportFormat.XML:
                     return new ExportToXML();

@@ -168,23 +168,23 @@ namespace Wellarex
         private void queryExecute(Sunburst.Query query)
         {
             // Each deeper level reapplies every outer filter from the full list. For example, an
-            // operNav click shows only rows matching its smell, namespace, class and method
+            // Method click shows only rows matching its smell, namespace, class and method
             // together. The checks are independent ifs, so a query type not listed here leaves the
             // grid as it is.
-            if (query.queryType.Equals(QueryType.smellNav))
+            if (query.queryType.Equals(QueryType.Smell))
             {
                 List<ImplSmellItem> filteredList = filterListBySmell(originalSmellsList, query.smellName);
                 smellDataGrid.ItemsSource = filteredList;
             }
 
-            if (query.queryType.Equals(QueryType.nsNav))
+            if (query.queryType.Equals(QueryType.Namespace))
             {
                 List<ImplSmellItem> filteredList = filterListBySmell(originalSmellsList, query.smellName);
                 filteredList = filterListByNamespace(filteredList, query.nsName);
                 smellDataGrid.ItemsSource = filteredList;
             }
 
-            if (query.queryType.Equals(QueryType.typeNav))
+            if (query.queryType.Equals(QueryType.Type))
             {
                 List<ImplSmellItem> filteredList = filterListBySmell(originalSmellsList, query.smellName);
                 filteredList = filterListByNamespace(filteredList, query.nsName);
@@ -192,7 +192,7 @@ namespace Wellarex
                 smellDataGrid.ItemsSource = filteredList;
             }
 
-            if (query.queryType.Equals(QueryType.operNav))
+            if (query.queryType.Equals(QueryType.Method))
             {
                 List<ImplSmellItem> filteredList = filterListBySmell(originalSmellsList, query.smellName);
                 filteredList = filterListByNamespace(filteredList, query.nsName);

@@ -17,6 +17,7 @@ using Wellarex.DSM;
 using TelteRex.MetricsNS;
 using TelteRex.Licensing;
 using SourceModel;
+using Utils = IxteNor;
 
 namespace Wellarex {
     ///<summary>
@@ -78,7 +79,7 @@ namespace Wellarex {
             }
 
             // This is read only after verify succeeded. It is later compared with
-            // LicenseType.FREE_TRIAL for the LOC limit and for export.
+            // LicenseType.Trial for the LOC limit and for export.
             appManager.LicenseType = license.getLicenseType();
         }
 
@@ -207,7 +208,7 @@ namespace Wellarex {
             // is exceeded. A total of 50000 LOC stays unrestricted, while 50001 is restricted.
             appManager.IsRestrictedFunctionality = false;
             showAnalyzedProjects(appManager.AnalyzedPrjList);
-            if (appManager.LicenseType.Equals(LicenseType.FREE_TRIAL) && appManager.TotalLOC > 50000) {
+            if (appManager.LicenseType.Equals(LicenseType.Trial) && appManager.TotalLOC > 50000) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
                 Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 appManager.IsRestrictedFunctionality = true;
@@ -753,9 +754,9 @@ namespace Wellarex {
             column1.Binding = binding1;
             grid.Columns.Add(column1);
 
-            configureColumnData(grid, "loc", MetricsEnum.LOC_METHOD);
-            configureColumnData(grid, "cc", MetricsEnum.CC_METHOD);
-            configureColumnData(grid, "pc", MetricsEnum.PC_METHOD);
+            configureColumnData(grid, "loc", MetricsEnum.MLOC);
+            configureColumnData(grid, "cc", MetricsEnum.CC);
+            configureColumnData(grid, "pc", MetricsEnum.PC);
 
             return grid;
         }
@@ -988,8 +989,8 @@ namespace Wellarex {
             configureColumnData(grid, "nc", MetricsEnum.NC);
             configureColumnData(grid, "dit", MetricsEnum.DIT);
             configureColumnData(grid, "lcom", MetricsEnum.LCOM);
-            configureColumnData(grid, "fanIn", MetricsEnum.FAN_IN);
-            configureColumnData(grid, "fanOut", MetricsEnum.FAN_OUT);
+            configureColumnData(grid, "fanIn", MetricsEnum.FANIN);
+            configureColumnData(grid, "fanOut", MetricsEnum.FANOUT);
 
             return grid;
         }
@@ -1128,7 +1129,7 @@ namespace Wellarex {
 
             // Export is refused for every trial licence, whatever the code base size, and uses a
             // different message constant from the LOC restriction.
-            if (appManager.LicenseType.Equals(LicenseType.FREE_TRIAL)) {
+            if (appManager.LicenseType.Equals(LicenseType.Trial)) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL_VERSION, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
                 Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL_VERSION);
                 return;
@@ -1585,7 +1586,7 @@ namespace Wellarex {
             appManager.TotalLOC = computeTotalLOC();
             // Unlike showResults, no message is shown here. A trial user sees the limitation
             // message only when opening a restricted view.
-            if (appManager.LicenseType.Equals(LicenseType.FREE_TRIAL) && appManager.TotalLOC > 50000) {
+            if (appManager.LicenseType.Equals(LicenseType.Trial) && appManager.TotalLOC > 50000) {
                 appManager.IsRestrictedFunctionality = true;
             }
         }
@@ -1799,7 +1800,7 @@ namespace Wellarex {
                 Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
-            treemapImplView = new Treemap(TreeMap.SmellScope.IMPLEMENTATION, appManager);
+            treemapImplView = new Treemap(TreeMap.SmellScope.IMPL, appManager);
             treemapImplView.populate();
             showTreemap("Implementation Smells Distribution (Treemap)", treemapImplView);
         }

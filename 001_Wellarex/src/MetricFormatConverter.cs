@@ -43,7 +43,7 @@ public class MetricFormatConverter : System.Windows.Data.IValueConverter
 
         }
 
-        if (mEnum.Equals(MetricsEnum.CLOC))
+        if (mEnum.Equals(MetricsEnum.LOC))
         {
             if (intValue > thresholds.CLOC)
             {

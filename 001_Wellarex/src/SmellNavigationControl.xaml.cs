@@ -78,22 +78,22 @@ namespace Wellarex
         {
             // Each query type filters the table by every level picked so far: principle alone;
             // then smell; then smell and namespace; then smell, namespace and type.
-            if (query.queryType.Equals(QueryType.LoadSmells)){
+            if (query.queryType.Equals(QueryType.Principle)){
                 List<DesignSmellItem> filteredList = filterListByPrinciple(originalSmellsList, query.pieType);
                 this.smellDataGrid.ItemsSource = filteredList;
             }
-            if (query.queryType.Equals(QueryType.LoadNamespaces))
+            if (query.queryType.Equals(QueryType.Smell))
             {
                 List<DesignSmellItem> filteredList = filterListBySmell(originalSmellsList, query.smellName);
                 this.smellDataGrid.ItemsSource = filteredList;
             }
-            if (query.queryType.Equals(QueryType.LoadTypes))
+            if (query.queryType.Equals(QueryType.Namespace))
             {
                 List<DesignSmellItem> filteredList = filterListBySmell(originalSmellsList, query.smellName);
                 filteredList = filterListByNamespace(filteredList, query.nsName);
                 this.smellDataGrid.ItemsSource = filteredList;
             }
-            if (query.queryType.Equals(QueryType.DrillDown))
+            if (query.queryType.Equals(QueryType.Type))
             {
                 List<DesignSmellItem> filteredList = filterListBySmell(originalSmellsList, query.smellName);
                 filteredList = filterListByNamespace(filteredList, query.nsName);
@@ -149,19 +149,19 @@ namespace Wellarex
 
             string principle = "Principle";
 
-            if (sunburstPieType.Equals(PieType.Abstraction))
+            if (sunburstPieType.Equals(PieType.ABS))
             {
                 principle = "Abstraction";
             }
-            if (sunburstPieType.Equals(PieType.Encapsulation))
+            if (sunburstPieType.Equals(PieType.ENC))
             {
                 principle = "Encapsulation";
             }
-            if (sunburstPieType.Equals(PieType.Modularization))
+            if (sunburstPieType.Equals(PieType.MOD))
             {
                 principle = "Modularization";
             }
-            if (sunburstPieType.Equals(PieType.Hierarchy))
+            if (sunburstPieType.Equals(PieType.HIE))
             {
                 principle = "Hierarchy";
             }

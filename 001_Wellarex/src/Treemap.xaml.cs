@@ -9,7 +9,7 @@ using System.Windows.Media;
 using SourceModel;
 using SM = SourceModel;
 using TelteRex;
-using Wellarex.Preferences;
+using BE = TelteRex;
 
 
 namespace Wellarex
@@ -49,11 +49,11 @@ namespace Wellarex
         }
         private void setScope()
         {
-            if (smellScope.Equals(TreeMap.SmellScope.DesignOnly))
+            if (smellScope.Equals(TreeMap.SmellScope.DESIGN))
             {
                 designRadio.IsChecked = true;
             }
-            else if (smellScope.Equals(TreeMap.SmellScope.ImplOnly))
+            else if (smellScope.Equals(TreeMap.SmellScope.IMPL))
             {
                 implRadio.IsChecked = true;
             }
@@ -76,7 +76,7 @@ namespace Wellarex
             slider2.TickFrequency = 1;
             slider1.TickFrequency = 1;
 
-            if (smellScope.Equals(TreeMap.SmellScope.DesignOnly))
+            if (smellScope.Equals(TreeMap.SmellScope.DESIGN))
             {
                 slider1.Minimum = 0;
                 slider1.Maximum = 10;
@@ -98,7 +98,7 @@ namespace Wellarex
                 slider5.Maximum = 40;
                 slider5.Value = 25;
             }
-            else if (smellScope.Equals(TreeMap.SmellScope.ImplOnly))
+            else if (smellScope.Equals(TreeMap.SmellScope.IMPL))
             {
                 slider1.Minimum = 0;
                 slider1.Maximum = 30;
@@ -168,17 +168,17 @@ namespace Wellarex
             TreeMap.SmellScope oldSmellScope = smellScope;
             if (designRadio.IsChecked == true)
             {
-                smellScope = TreeMap.SmellScope.DesignOnly;
+                smellScope = TreeMap.SmellScope.DESIGN;
             }
 
             if (implRadio.IsChecked == true)
             {
-                smellScope = TreeMap.SmellScope.ImplOnly;
+                smellScope = TreeMap.SmellScope.IMPL;
             }
 
             if (allRadio.IsChecked == true)
             {
-                smellScope = TreeMap.SmellScope.All;
+                smellScope = TreeMap.SmellScope.ALL;
             }
             // Clicking the radio that is already checked leaves the scope unchanged and skips the
             // rebuild. The sliders are reset first so that populate reads the new scope's
@@ -252,7 +252,7 @@ namespace Wellarex
         private void populateSmellInfo(List<TreeMap.CompositeEntity> tempList, AnalyzedProject project)
         {
 
-            if (smellScope.Equals(TreeMap.SmellScope.DesignOnly) || smellScope.Equals(TreeMap.SmellScope.All))
+            if (smellScope.Equals(TreeMap.SmellScope.DESIGN) || smellScope.Equals(TreeMap.SmellScope.ALL))
             {
 
                 List<BE.DesignSmellsNS.DesignSmellItem> list = new List<BE.DesignSmellsNS.DesignSmellItem>();
@@ -271,7 +271,7 @@ namespace Wellarex
                 }
             }
 
-            if (smellScope.Equals(TreeMap.SmellScope.ImplOnly) || smellScope.Equals(TreeMap.SmellScope.All))
+            if (smellScope.Equals(TreeMap.SmellScope.IMPL) || smellScope.Equals(TreeMap.SmellScope.ALL))
             {
                 foreach (BE.ImplSmellsNS.ImplSmellItem item in project.getImplSmellList())
                 {
@@ -349,7 +349,7 @@ namespace Wellarex
 
         private void queryExecute(TreeMap.Query query)
         {
-            if (query.QueryType.Equals(TreeMap.QueryType.Leaf))
+            if (query.QueryType.Equals(TreeMap.QueryType.SET))
             {
                 nsTextBlock.Text = "Namespace name: "+query.ParentName;
                 typeTextBlock.Text = "Class name: "+query.LeafName;

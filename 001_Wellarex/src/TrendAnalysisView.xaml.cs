@@ -36,13 +36,13 @@ namespace Wellarex
             this.viewType = viewType;
             switch (viewType)
             {
-                case TAView.TOTAL_SMELLS:
+                case TAView.SUMMARY:
                     chart.yLabel = "#Smells";
                     break;
-                case TAView.DESIGN_SMELLS:
+                case TAView.DESIGNSMELL:
                     chart.yLabel = "#Design Smells";
                     break;
-                case TAView.IMPLEMENTATION_SMELLS:
+                case TAView.IMPLSMELL:
                     chart.yLabel = "#Implementation Smells";
                     break;
             }
@@ -69,7 +69,7 @@ namespace Wellarex
             switch (viewType)
             {
                 //Smells
-                case TAView.TOTAL_SMELLS:
+                case TAView.SUMMARY:
                     foreach (TrendAnalysisUnit item in list)
                     {
                         StackColumnSeries s = new StackColumnSeries();
@@ -83,7 +83,7 @@ namespace Wellarex
                     break;
 
                 //DSmells
-                case TAView.DESIGN_SMELLS:
+                case TAView.DESIGNSMELL:
                     foreach (TrendAnalysisUnit item in list)
                     {
                         StackColumnSeries s = new StackColumnSeries();
@@ -98,7 +98,7 @@ namespace Wellarex
                     break;
 
                 //ISmells
-                case TAView.IMPLEMENTATION_SMELLS:
+                case TAView.IMPLSMELL:
                     foreach (TrendAnalysisUnit item in list)
                     {
                         StackColumnSeries s = new StackColumnSeries();
@@ -130,7 +130,7 @@ namespace Wellarex
                 //Total Smells
                 default: return;
 
-                case TAView.DESIGN_SMELLS:
+                case TAView.DESIGNSMELL:
                     //code for DSmell
                     foreach (TrendAnalysisUnit item in trendAnalysisUnitList)
                     {
@@ -146,7 +146,7 @@ namespace Wellarex
                     }
                     break;
 
-                case TAView.IMPLEMENTATION_SMELLS:
+                case TAView.IMPLSMELL:
                     //code for ISmell
                     foreach (TrendAnalysisUnit item in trendAnalysisUnitList)
                     {
@@ -163,8 +163,8 @@ namespace Wellarex
         }
 
         /// <summary>
-        /// Status codes: 0 keeps Remedied, 1 keeps Remained, 2 keeps Introduced. Any other code
-        /// returns an empty list. The input order is kept.
+        /// Status codes, as the chart's columns send them: 0 keeps Introduced, 1 keeps Remained,
+        /// 2 keeps Removed. Any other code returns an empty list. The input order is kept.
         /// </summary>
         private List<ImplSmellItem> filter(List<ImplSmellItem> inList, int smellStatus)
         {
@@ -175,8 +175,8 @@ namespace Wellarex
                 switch (smellStatus)
                 {
                     //remied
-                    case 0:
-                        if (item.smellStatus.Equals(SmellStatus.Remedied)) outList.Add(item);
+                    case 2:
+                        if (item.smellStatus.Equals(SmellStatus.Removed)) outList.Add(item);
                         break;
 
                     //reamined
@@ -185,7 +185,7 @@ namespace Wellarex
                         break;
 
                     //introduced
-                    case 2:
+                    case 0:
                         if (item.smellStatus.Equals(SmellStatus.Introduced)) outList.Add(item);
                         break;
                 }
@@ -194,7 +194,7 @@ namespace Wellarex
         }
 
         /// <summary>
-        /// Same status codes as the ImplSmellItem overload: 0 Remedied, 1 Remained, 2 Introduced,
+        /// Same status codes as the ImplSmellItem overload: 0 Introduced, 1 Remained, 2 Removed,
         /// and anything else gives an empty list.
         /// </summary>
         private List<DesignSmellItem> filter(List<DesignSmellItem> inList, int smellStatus)
@@ -206,8 +206,8 @@ namespace Wellarex
                 switch (smellStatus)
                 {
                     //remied
-                    case 0:
-                        if (item.smellStatus.Equals(SmellStatus.Remedied)) outList.Add(item);
+                    case 2:
+                        if (item.smellStatus.Equals(SmellStatus.Removed)) outList.Add(item);
                         break;
 
                     //reamined
@@ -216,7 +216,7 @@ namespace Wellarex
                         break;
 
                     //introduced
-                    case 2:
+                    case 0:
                         if (item.smellStatus.Equals(SmellStatus.Introduced)) outList.Add(item);
                         break;
                 }
@@ -242,7 +242,7 @@ namespace Wellarex
             switch (viewType)
             {
                 //total smells
-                case TAView.TOTAL_SMELLS:
+                case TAView.SUMMARY:
                     // One row per version, in the order of the list.
                     dataGrid.ItemsSource = list;
 
@@ -305,7 +305,7 @@ namespace Wellarex
                     break;
 
                 //dsmells
-                case TAView.DESIGN_SMELLS:
+                case TAView.DESIGNSMELL:
                     if (list.Count > 0)
                     {
                         versionTextBlock.Visibility = Visibility.Visible;
@@ -353,7 +353,7 @@ namespace Wellarex
                     }
                     break;
 
-                case TAView.IMPLEMENTATION_SMELLS:
+                case TAView.IMPLSMELL:
                     if (list.Count > 0)
                     {
                         versionTextBlock.Visibility = Visibility.Visible;

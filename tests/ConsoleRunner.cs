@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 namespace Wellarex.Tests
 {
@@ -28,6 +29,19 @@ namespace Wellarex.Tests
                 File.Copy(file, target);
             }
             return Path.Combine(folder, "Sample", "Sample.sln");
+        }
+
+        /// <summary>Writes a one-project solution NAME.sln whose single class holds that many comment lines, and returns its path.</summary>
+        public static string writeLongSolution(string folder, string name, int lines)
+        {
+            Directory.CreateDirectory(Path.Combine(folder, name));
+            File.WriteAllText(Path.Combine(folder, name, name + ".csproj"),
+                "<Project ToolsVersion=\"12.0\" xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><Compile Include=\"" + name + ".cs\" /></ItemGroup></Project>");
+            File.WriteAllText(Path.Combine(folder, name, name + ".cs"), "namespace " + name + "\n{\n    class " + name + "\n    {\n"
+                + string.Concat(Enumerable.Range(0, lines).Select(i => "        // " + i + "\n")) + "    }\n}\n");
+            string sln = Path.Combine(folder, name + ".sln");
+            File.WriteAllText(sln, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"" + name + "\", \"" + name + "\\" + name + ".csproj\", \"{33333333-3333-3333-3333-333333333333}\"\nEndProject\n");
+            return sln;
         }
 
         public static (int exitCode, string output) run(string folder, params string[] args)

@@ -39,15 +39,9 @@ namespace Wellarex.Tests
         public void trialRefusesAnApplicationAboveFiftyThousandLines()
         {
             string folder = ConsoleRunner.newFolder();
-            Directory.CreateDirectory(Path.Combine(folder, "Big"));
-            File.WriteAllText(Path.Combine(folder, "Big", "Big.csproj"),
-                "<Project ToolsVersion=\"12.0\" xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><Compile Include=\"Big.cs\" /></ItemGroup></Project>");
-            File.WriteAllText(Path.Combine(folder, "Big", "Big.cs"), "namespace Big\n{\n    class Big\n    {\n"
-                + string.Concat(Enumerable.Range(0, 50001).Select(i => "        // " + i + "\n")) + "    }\n}\n");
-            File.WriteAllText(Path.Combine(folder, "Big.sln"),
-                "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Big\", \"Big\\Big.csproj\", \"{33333333-3333-3333-3333-333333333333}\"\nEndProject\n");
+            string sln = ConsoleRunner.writeLongSolution(folder, "Big", 50001);
 
-            var (exitCode, output) = ConsoleRunner.run(folder, Path.Combine(folder, "Big.sln"), "-X", Path.Combine(folder, "out.xml"));
+            var (exitCode, output) = ConsoleRunner.run(folder, sln, "-X", Path.Combine(folder, "out.xml"));
 
             Assert.Equal(1, exitCode);
             Assert.Contains("The trial version allows you to analyze an application lesser than 50000 lines", output);

@@ -47,13 +47,7 @@ namespace Wellarex.Tests
         public void trendTrialLimitSumsTheLinesOfAllVersions()
         {
             string folder = ConsoleRunner.newFolder();
-            Directory.CreateDirectory(Path.Combine(folder, "Half"));
-            File.WriteAllText(Path.Combine(folder, "Half", "Half.csproj"),
-                "<Project ToolsVersion=\"12.0\" xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><Compile Include=\"Half.cs\" /></ItemGroup></Project>");
-            File.WriteAllText(Path.Combine(folder, "Half", "Half.cs"), "namespace Half\n{\n    class Half\n    {\n"
-                + string.Concat(Enumerable.Range(0, 26000).Select(i => "        // " + i + "\n")) + "    }\n}\n");
-            string sln = Path.Combine(folder, "Half.sln");
-            File.WriteAllText(sln, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Half\", \"Half\\Half.csproj\", \"{44444444-4444-4444-4444-444444444444}\"\nEndProject\n");
+            string sln = ConsoleRunner.writeLongSolution(folder, "Half", 26000);
             string batch = Path.Combine(folder, "trend.txt");
             File.WriteAllText(batch, "[Solutions for trend analysis]\na;" + sln + "\nb;" + sln + "\n");
 

@@ -31,12 +31,12 @@ namespace Wellarex
 
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(((System.Windows.Documents.Hyperlink)sender).NavigateUri.ToString());
+            Process.Start(new ProcessStartInfo(((System.Windows.Documents.Hyperlink)sender).NavigateUri.ToString()) { UseShellExecute = true });
         }
 
         private void Hyperlink_Click_1(object sender, RoutedEventArgs e)
         {
-            Process.Start(((System.Windows.Documents.Hyperlink)sender).NavigateUri.ToString());
+            Process.Start(new ProcessStartInfo(((System.Windows.Documents.Hyperlink)sender).NavigateUri.ToString()) { UseShellExecute = true });
         }
     }
 }

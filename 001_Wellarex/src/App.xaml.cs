@@ -7,5 +7,11 @@ namespace Wellarex
     /// </summary>
     public partial class App : Application
     {
+        public App()
+        {
+            // As in the console: the analyses load MSBuild from the installed .NET SDK, so it is
+            // registered before any MSBuild type is touched.
+            Microsoft.Build.Locator.MSBuildLocator.RegisterDefaults();
+        }
     }
 }

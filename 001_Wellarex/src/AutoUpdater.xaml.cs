@@ -38,7 +38,7 @@ namespace Wellarex
             progressBar.Visibility = Visibility.Visible;
             (new Updater()).downloadAndInstall(this.updateInfoArgs);
 
-            Process.Start(AppConstants.THANKYOU_URL);
+            Process.Start(new ProcessStartInfo(AppConstants.THANKYOU_URL) { UseShellExecute = true });
         }
 
         private void Updater_downloadProgressEvent(int progress)

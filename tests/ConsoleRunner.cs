@@ -18,17 +18,17 @@ namespace Wellarex.Tests
             return folder;
         }
 
-        /// <summary>Copies the sample solution (two projects, App referencing Core) and returns its .sln path.</summary>
-        public static string copySample(string folder)
+        /// <summary>Copies a solution of tests/data (by default Sample: two projects, App referencing Core) and returns its .sln path.</summary>
+        public static string copySample(string folder, string name = "Sample")
         {
-            string source = Path.Combine(AppContext.BaseDirectory, "data", "Sample");
+            string source = Path.Combine(AppContext.BaseDirectory, "data", name);
             foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
             {
-                string target = Path.Combine(folder, "Sample", Path.GetRelativePath(source, file));
+                string target = Path.Combine(folder, name, Path.GetRelativePath(source, file));
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
             }
-            return Path.Combine(folder, "Sample", "Sample.sln");
+            return Path.Combine(folder, name, name + ".sln");
         }
 
         /// <summary>Writes a one-project solution NAME.sln whose single class holds that many comment lines, and returns its path.</summary>

@@ -36,6 +36,30 @@ namespace Wellarex.Tests
         }
 
         [Fact]
+        public void typesAndCallsResolvePerFileAndInReferencedProjects()
+        {
+            string folder = ConsoleRunner.newFolder();
+            string sln = ConsoleRunner.copySample(folder, "Resolve");
+            string xml = Path.Combine(folder, "out.xml");
+
+            var (exitCode, output) = ConsoleRunner.run(folder, sln, "-X", xml);
+
+            Assert.Equal(0, exitCode);
+            XDocument doc = XDocument.Load(xml);
+            var classes = doc.Descendants("ClassMetric").ToDictionary(e => (string)e.Attribute("Name"));
+            // Widget does not resolve in X.cs, which lacks "using Q", and still does in Y.cs.
+            Assert.Equal("0", (string)classes["X"].Attribute("FANOUT"));
+            Assert.Equal("1", (string)classes["Y"].Attribute("FANOUT"));
+            // Z checks Sub and its parent Base: one hierarchy, not a missing one.
+            var zSmells = doc.Descendants("DesignSmell").Where(e => (string)e.Element("Entity").Element("Class") == "Z").Select(e => (string)e.Element("Name")).ToList();
+            Assert.Contains("Unexloited Encapsulation", zSmells);
+            Assert.DoesNotContain("Missing Hierarchy", zSmells);
+            // Z's constructor calls Base.start, which resolves only in the referenced project Lib.
+            Assert.Contains(doc.Descendants("ImplementationSmell"), e => (string)e.Element("Name") == "Virtual Method Call from Constructor"
+                && (string)e.Element("Entity").Element("Class") == "Z");
+        }
+
+        [Fact]
         public void trialRefusesAnApplicationAboveFiftyThousandLines()
         {
             string folder = ConsoleRunner.newFolder();
@@ -60,6 +84,10 @@ namespace Wellarex.Tests
             (exitCode, output) = ConsoleRunner.run(folder, "a.sln", "-Q", "out");
             Assert.Equal(1, exitCode);
             Assert.Contains("Argument error!! Error while processing -Q.", output);
+
+            (exitCode, output) = ConsoleRunner.run(folder, Path.Combine(folder, "missing.sln"), "-X", "out.xml");
+            Assert.Equal(1, exitCode);
+            Assert.Contains("Exception occurred!! Could not find", output);
 
             (exitCode, output) = ConsoleRunner.run(folder, "a.sln", "-X");
             Assert.Equal(1, exitCode);

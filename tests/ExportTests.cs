@@ -66,8 +66,7 @@ namespace Wellarex.Tests
             string folder = ConsoleRunner.newFolder();
             ConsoleRunner.copySample(folder);
             string batch = Path.Combine(folder, "batch.txt");
-            // A blank line is skipped; the repeated header is taken as a project path, which
-            // cannot be analysed and is left out.
+            // A blank line is skipped, and so is the repeated header.
             File.WriteAllText(batch, "[Projects]\n\n" + Path.Combine(folder, "Sample", "Core", "Core.csproj") + "\n[Projects]\n");
             string csvFolder = Path.Combine(folder, "csv");
             Directory.CreateDirectory(csvFolder);
@@ -75,7 +74,7 @@ namespace Wellarex.Tests
             var (exitCode, output) = ConsoleRunner.run(folder, batch, "-C", csvFolder);
 
             Assert.Equal(0, exitCode);
-            Assert.Contains("The selected project [Projects] could not be analyzed.", output);
+            Assert.DoesNotContain("[Projects]", output);
             Assert.Equal(new[] { "Wellarex_AnalysisSummary.csv", "Wellarex_Core_ClassMetrics.csv", "Wellarex_Core_DesignSmells.csv", "Wellarex_Core_ImpSmells.csv", "Wellarex_Core_MethodMetrics.csv" },
                 Directory.GetFiles(csvFolder).Select(Path.GetFileName).OrderBy(n => n));
             Assert.StartsWith("1,", File.ReadAllLines(Path.Combine(csvFolder, "Wellarex_AnalysisSummary.csv"))[1]);

@@ -81,14 +81,15 @@ namespace Wellarex.Tests
             git(repo, "commit", "-q", "-m", "first");
             addEmptyCatch(repo);
             git(repo, "commit", "-q", "-a", "-m", "second");
+            // The temp folder does not exist yet: the run creates it.
             string temp = Path.Combine(folder, "temp");
-            Directory.CreateDirectory(temp);
             string output = Path.Combine(folder, "out");
             Directory.CreateDirectory(output);
             string batch = Path.Combine(folder, "git.txt");
             File.WriteAllText(batch, "[Git repo path]\n" + repo + "\n[Temp folder path]\n" + temp + "\n[Git bash path]\n/bin/bash\n[Auto choose versions]\n2\n");
 
-            var (exitCode, text) = ConsoleRunner.run(folder, batch, "-trend", output);
+            // The export folder is given relative to the folder the console runs in.
+            var (exitCode, text) = ConsoleRunner.run(folder, batch, "-trend", "out");
 
             Assert.Equal(0, exitCode);
             string[] summary = File.ReadAllLines(Path.Combine(output, "Wellarex_TrendSummary.csv"));

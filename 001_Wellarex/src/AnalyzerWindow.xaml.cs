@@ -100,7 +100,7 @@ namespace Wellarex
                     projects.Add(path);
                 }
             } 
-            catch(IOException ex)
+            catch(Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 MessageBox.Show("Could not read from the provided file.\n" + "Exception details: " + ex.Message, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 Logger.getInstance().log("Could not read from the provided file.\n" + "Exception details: " + ex.Message);
@@ -340,6 +340,12 @@ namespace Wellarex
 
             if (isCancelled)
             {
+                return;
+            }
+            if (e.Error != null)
+            {
+                MessageBox.Show("The analysis could not be completed.\n" + "Exception details: " + e.Error.Message, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                Logger.getInstance().log("The analysis could not be completed.\n" + "Exception details: " + e.Error.Message);
                 return;
             }
            

@@ -65,6 +65,15 @@ namespace Wellarex
             Updater.checkForUpdate(AppConstants.WELLAREX_VERSION_URL, AppConstants.APP_NAME, myVersion);            
         }
 
+        /// <summary>
+        /// The updater's events are static, so a closed window unsubscribes from them.
+        /// </summary>
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            Updater.updateInfoEvent -= new Updater.UpdateInfoEventHandler(Updater_updateInfoEvent);
+            Updater.downloadProgressEvent -= new Updater.DownloadProgressHandler(Updater_downloadProgressEvent);
+        }
+
         private void Updater_updateInfoEvent(UpdateInfoEventArgs args)
         {
             this.updateInfoArgs = args;

@@ -292,7 +292,6 @@ namespace Wellarex
         private void ExportWindow_Closed(object sender, EventArgs e)
         {
             this.isCancelled = true;
-            Close();
             if(this.backgroundWorker != null)
             {
                 this.backgroundWorker.CancelAsync();

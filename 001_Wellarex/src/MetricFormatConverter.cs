@@ -18,10 +18,11 @@ public class MetricFormatConverter : System.Windows.Data.IValueConverter
         float doubleValue = 0.0f;
         float intValue = 0;
         // Only LCOM is compared as a float. Every other metric uses the int path, so its value
-        // must be a boxed int or a boxed float.
+        // must be a boxed int or a boxed float; a boxed float feeds both paths.
         if (value is float)
         {
             doubleValue = (float)value;
+            intValue = doubleValue;
         }
         else
         {

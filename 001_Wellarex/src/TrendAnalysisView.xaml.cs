@@ -237,6 +237,8 @@ namespace Wellarex
             dataGrid.AutoGenerateColumns = false;
             dataGrid.IsReadOnly = true;
             dataGrid.Columns.Clear();
+            dataGrid.ItemsSource = null;
+            versionTextBlock.Visibility = Visibility.Collapsed;
 
             trendAnalysisUnitList = list;
             switch (viewType)

@@ -201,6 +201,12 @@ namespace Wellarex
 
             //background work is cancelled
             if (isCancelled) return;
+            if (e.Error != null)
+            {
+                MessageBox.Show("The trend analysis could not be completed.\n" + "Exception details: " + e.Error.Message, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                Logger.getInstance().log("The trend analysis could not be completed.\n" + "Exception details: " + e.Error.Message);
+                return;
+            }
 
 
             List<TrendAnalysisUnit> tra = (List<TrendAnalysisUnit>)e.Result;
@@ -250,7 +256,7 @@ namespace Wellarex
             {
                 lines = File.ReadAllLines(fileName);
             }
-            catch (IOException e)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 Logger.getInstance().log("IOException occurred.\n" + e.Message);
                 MessageBox.Show("Could not read from the provided file.", "Wellarex", MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -273,7 +279,9 @@ namespace Wellarex
                     break;
                 }
                 
-                string version = tokens[0];
+                string version = tokens[0].Trim();
+                //shorten version specifier, if needed, before the duplicate check
+                if (version.Length > 5) version = version.Substring(0, 5);
                 
                 // Each line goes through the same checks as manual entry. A failing line shows its
                 // message and the import moves on to the next line.
@@ -281,10 +289,7 @@ namespace Wellarex
                 {
                     SelectedSolution item = new SelectedSolution();
                     item.path = tokens[1].Trim();
-
-                    //shorten version specifier, if needed
-                    if (version.Trim().Length > 5) version = version.Substring(0, 5);
-                    item.version = version.Trim();
+                    item.version = version;
 
                     selectedSolutionList.Add(item);
                     this.updateListBox();

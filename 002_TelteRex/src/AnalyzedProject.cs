@@ -564,6 +564,8 @@ namespace TelteRex
                new MetricVoilation("NOP",totalMV_NOP),
                new MetricVoilation("LOC",totalMV_LOC),
                new MetricVoilation("WMC",totalMV_WMC),
+               new MetricVoilation("NC",totalMV_NC),
+               new MetricVoilation("DIT",totalMV_DIT),
 
                new MetricVoilation("MLOC",totalMV_MLOC),
                new MetricVoilation("CC",totalMV_CC),

@@ -98,8 +98,8 @@ namespace TelteRex
                 computeHotspot(item, HIE_SMELLS);
             }
 
-            // hotspotItemList is appended to on every call, and clearAll empties only the list.
-            // Counts in the dictionary keep growing across repeated compute calls.
+            // hotspotItemList is appended to on every call, and clearAll empties both the list
+            // and the dictionary.
             foreach (KeyValuePair<SourceModel.SM_Type, HotspotItem> item in dictionary) 
             {
                 item.Value.computeHotspotScore();
@@ -153,6 +153,7 @@ namespace TelteRex
         internal void clearAll()
         {
             hotspotItemList.Clear();
+            dictionary.Clear();
         }
     }
 }

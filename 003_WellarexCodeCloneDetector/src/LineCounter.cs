@@ -13,6 +13,7 @@ namespace WellarexCodeCloneDetector
         internal void addLines(Lines lines)
         {
             bool isResolved = false;
+            Lines widened = null;
             foreach (Lines line in linesList)
             {
                 // New range starts inside an existing one, so the existing end is extended.
@@ -23,6 +24,7 @@ namespace WellarexCodeCloneDetector
                         line.end = lines.end;
                     }
                     isResolved = true;
+                    widened = line;
                     break;
                 }
                 else if ((lines.start < line.start) && (lines.end >= line.start))
@@ -32,7 +34,13 @@ namespace WellarexCodeCloneDetector
 
                         line.start = lines.start;
                     }
+                    // A new range that covers the existing one extends its end too.
+                    if (line.end < lines.end)
+                    {
+                        line.end = lines.end;
+                    }
                     isResolved = true;
+                    widened = line;
                     break;
                 }
 
@@ -40,6 +48,13 @@ namespace WellarexCodeCloneDetector
             if (!isResolved)
             {
                 linesList.Add(lines);
+            }
+            else
+            {
+                // The widened range may now reach another stored range, so it is taken out and
+                // added again to merge with it.
+                linesList.Remove(widened);
+                addLines(widened);
             }
         }
 

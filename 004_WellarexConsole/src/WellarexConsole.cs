@@ -128,11 +128,10 @@ namespace WellarexConsole
             {
                 if (!str.Trim().Equals(""))
                 {
-                    // A header line is used only to change mode and is never stored as data.
-                    // Repeating the current section's header keeps the mode unchanged, so that
-                    // line falls through to the switch and is stored as a value.
+                    // A header line is used only to change mode and is never stored as data, even
+                    // when it repeats the current section's header.
                     newMode = setMode(mode, str);
-                    if (mode != newMode)
+                    if (mode != newMode || setMode(0, str) != 0)
                     {
                         mode = newMode;
                         continue;
@@ -404,7 +403,7 @@ namespace WellarexConsole
             {
                 Console.Out.WriteLine("Exception occurred!! " + ex.Message);
                 Logger.getInstance().log("WellarexConsole - Exception occurred!! " + ex.Message);
-                return;
+                System.Environment.Exit(1);
             }
             Console.Out.WriteLine("Processing complete.");
             Logger.getInstance().log("WellarexConsole - Processing complete.");
@@ -547,12 +546,14 @@ namespace WellarexConsole
         {
             Logger.getInstance().log ("WellarexConsole - Switching the temp git repositories to appropriate versions");
             Console.Out.WriteLine("Switching the temp git repositories to appropriate versions..");
+            string currentDirectory = Directory.GetCurrentDirectory();
             foreach (String version in batchOptions.versionList)
             {
                 // Sets the process working directory to each copy, so the git checkout runs inside
-                // that copy.
+                // that copy, and then back, so a relative export path keeps its meaning.
                 Directory.SetCurrentDirectory(Path.Combine(batchOptions.tempFolderPath, getVersion(version)));
                 switchToAppropriateVersion(version);
+                Directory.SetCurrentDirectory(currentDirectory);
             }
         }
 
@@ -625,7 +626,8 @@ namespace WellarexConsole
             Console.Out.WriteLine("Deleting temp folder contents..");
             try
             {
-                Directory.Delete(batchOptions.tempFolderPath, true);
+                if (Directory.Exists(batchOptions.tempFolderPath))
+                    Directory.Delete(batchOptions.tempFolderPath, true);
                 Directory.CreateDirectory(batchOptions.tempFolderPath);
             }
             catch (IOException ioe)

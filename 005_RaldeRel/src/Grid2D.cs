@@ -95,6 +95,8 @@ namespace RaldeRel
             lastX = -1;
             lastY = -1;
             cur_RowHeaderHoverIndex = -1;
+            // Removed first so a repeated populate keeps a single leave handler.
+            dataMatrixListBox.MouseLeave -= new MouseEventHandler(dataMatrixListBox_MouseLeave);
             dataMatrixListBox.MouseLeave += new MouseEventHandler(dataMatrixListBox_MouseLeave);
             this.matrix = matrix;
             this.classNameList = classNameList;
@@ -238,8 +240,11 @@ namespace RaldeRel
         private void textBlock_classMouseLeave(object sender, MouseEventArgs e)
         {
             // Resets the header tracked by cur_RowHeaderHoverIndex, not the sender. This relies on
-            // MouseMove having set that index before the leave event.
-            this.setclasslistcolor(this.textBlockPool[cur_RowHeaderHoverIndex]);    
+            // MouseMove having set that index before the leave event. The index is then cleared,
+            // so moving back onto the same header highlights it again.
+            if (cur_RowHeaderHoverIndex != -1)
+                this.setclasslistcolor(this.textBlockPool[cur_RowHeaderHoverIndex]);    
+            cur_RowHeaderHoverIndex = -1;
         }
 
         private void textBlock_classMouseMove(object sender,MouseEventArgs e)

@@ -46,7 +46,10 @@ namespace TelraVan {
         //After completion of background worker's task
         private static void backgroundWorker_RunWorkerCompleted(object sender,
             RunWorkerCompletedEventArgs e) {
-
+            if (e.Error != null) {
+                Logger.getInstance().log("Exception occurred during fetching update details. " + e.Error.Message);
+                args.error = e.Error.Message;
+            }
             updateInfoEvent(args); //the event is called and the passed arguments are fired
         }
 
@@ -56,9 +59,8 @@ namespace TelraVan {
             args = new UpdateInfoEventArgs();
             WebRequest webRequest = WebRequest.Create(xmlUrl);
             webRequest.CachePolicy = new HttpRequestCachePolicy(HttpRequestCacheLevel.NoCacheNoStore); //No caching
-            WebResponse response;
             XmlDocument receivedDocument = new XmlDocument(); //the document containing update information (can be text/xml) -- downloaded from the net
-            response = getVersionInfoStream(webRequest, receivedDocument);
+            using WebResponse response = getVersionInfoStream(webRequest, receivedDocument);
 
             if (response == null) return; //cannot find the stream
 
@@ -69,7 +71,7 @@ namespace TelraVan {
                     XmlNode nodeVersion = node.SelectSingleNode("version");
                     if (nodeVersion != null) {
                         String version = nodeVersion.InnerText;
-                        latestVersion = new Version(version);
+                        Version.TryParse(version, out latestVersion);
                         if (latestVersion == null) {
                             Logger.getInstance().log("Could not get version info.");
                             args.error = "Could not get version info.";
@@ -101,7 +103,7 @@ namespace TelraVan {
                 args.error = e.Message;
                 return null;
             }
-            Stream receivedStream = webResponse.GetResponseStream();
+            using Stream receivedStream = webResponse.GetResponseStream();
             if (receivedStream != null) {
                 receivedDocument.Load(receivedStream);
             } else {
@@ -161,10 +163,10 @@ namespace TelraVan {
                     httpWebRequest.Method = httpWebRequestMethod;
                     httpWebRequest.AllowAutoRedirect = false;
 
-                    HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                    using HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     if (httpWebResponse.StatusCode.Equals(HttpStatusCode.Found) || httpWebResponse.StatusCode.Equals(HttpStatusCode.Redirect) || httpWebResponse.StatusCode.Equals(HttpStatusCode.Moved)) {
                         if (httpWebResponse.Headers["Location"] != null) {
-                            string withRedirect = httpWebResponse.Headers["Location"];
+                            string withRedirect = new Uri(uri, httpWebResponse.Headers["Location"]).AbsoluteUri;
                             fileName = GetFileName(withRedirect);
                             return fileName; //Return 
                         }
@@ -195,7 +197,7 @@ namespace TelraVan {
         }
 
         private void OnDownloadComplete(object sender, AsyncCompletedEventArgs e) {
-            if (!e.Cancelled) {
+            if (!e.Cancelled && e.Error == null) {
 
                 ProcessStartInfo processInfo = new ProcessStartInfo {
                     FileName = _tempPath,

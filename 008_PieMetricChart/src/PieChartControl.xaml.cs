@@ -160,11 +160,12 @@ namespace PieMetricChart
         }
 
         /// <summary>
-        /// Needs show to have run at least once, because currentPieList is null until showPie sets
-        /// it.
+        /// Does nothing until show has run at least once, because currentPieList is null until
+        /// showPie sets it.
         /// </summary>
         private void redraw()
         {
+            if (currentPieList == null) return;
             foreach(PieShape pie in currentPieList)
             {
                 pie.CentreX = drawParams.CenterX;
@@ -303,6 +304,9 @@ namespace PieMetricChart
             currentMetricPie = getMetricPie(metricType);
             currentPieList = currentMetricPie.getPieList();
 
+            // The previous metric's slices, or these same ones when show runs again, are removed
+            // first.
+            MetricPieGrid.Children.Clear();
             foreach(PieShape pie in currentPieList)
             {
                 MetricPieGrid.Children.Add(pie);
@@ -393,10 +397,12 @@ namespace PieMetricChart
 
         /// <summary>
         /// Recounts the current metric only, using the slider positions as the new band limits; it
-        /// needs populate to have run first, since metricsItemList is null until then.
+        /// does nothing before populate and show have run, since metricsItemList and
+        /// currentMetricPie are null until then.
         /// </summary>
         private void resetButton_Click(object sender, RoutedEventArgs e)
         {
+            if (this.currentMetricPie == null || metricsItemList == null) return;
             this.currentMetricPie.reset();
             this.currentMetricPie.greenCurrent = greenSlider.Value;
             this.currentMetricPie.yellowCurrent = yellowSlider.Value;

@@ -154,11 +154,12 @@ namespace PieMetricChart
 
         /// <summary>
         /// The existing shapes are resized in place. The grid is then cleared so that show does not
-        /// add them a second time. This needs show to have run at least once, because
+        /// add them a second time. This does nothing until show has run at least once, because
         /// currentPieList is null until it has.
         /// </summary>
         private void redraw()
         {
+            if (currentPieList == null) return;
             foreach (PieShape p in currentPieList)
             {
                 p.CentreX = drawParams.CenterX;
@@ -256,6 +257,9 @@ namespace PieMetricChart
             this.MetricNameText.Text = metricText;
             currentMetricPie = getMetricPie(metricType);
             this.currentPieList = currentMetricPie.getPieList();
+            // The previous metric's slices, or these same ones when show runs again, are removed
+            // first.
+            this.MetricPieGrid.Children.Clear();
             foreach (PieShape p in currentPieList)
             {
                 this.MetricPieGrid.Children.Add(p);
@@ -353,10 +357,11 @@ namespace PieMetricChart
         /// <summary>
         /// Only the metric shown is recounted, using the slider positions as its thresholds. These
         /// are assigned after reset so that the slider values are the ones kept. Items are then
-        /// re-fed from the list stored by populate, so populate must have been called first.
+        /// re-fed from the list stored by populate, so nothing happens before populate and show.
         /// </summary>
         private void resetButton_Click(object sender, RoutedEventArgs e)
         {
+            if (currentMetricPie == null || metricsItemList == null) return;
             currentMetricPie.reset();
             currentMetricPie.greenCurrent = greenSlider.Value;
             currentMetricPie.yellowCurrent = yellowSlider.Value;

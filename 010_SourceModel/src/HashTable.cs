@@ -6,8 +6,8 @@ namespace SourceModel
     class HashTable
     {
         /// <summary>
-        /// Process-wide cache keyed by the node's source text; it only ever records nodes whose
-        /// type could not be found, and entries are never removed.
+        /// Process-wide cache keyed by the file and the node's source text; it only ever records
+        /// nodes whose type could not be found, and entries are never removed.
         /// </summary>
         static Dictionary<String, SM_Type> hashTable = new Dictionary<string, SM_Type>();
 

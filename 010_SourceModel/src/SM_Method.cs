@@ -565,6 +565,7 @@ namespace SourceModel
             if (node is IfElseStatement
                 || node is ForStatement
                 || node is ForeachStatement
+                || node is WhileStatement
                 || node is DoWhileStatement
                 || node is BlockStatement
                 || node is TryCatchStatement)
@@ -1405,7 +1406,7 @@ namespace SourceModel
                             string typeName = null, nsName = null;
                             separateNSandType(rr.TargetResult.Type.ToString(), ref nsName, ref typeName);
                             IList<ResolveResult> arguments = rr.Arguments;
-                            SM_Method result = searchMethodInAProject(methodName, typeName, nsName, arguments);
+                            SM_Method result = searchMethodInAProject(p, methodName, typeName, nsName, arguments);
                             return result;
                         }
                     }
@@ -1415,9 +1416,9 @@ namespace SourceModel
             return null;
         }
 
-        private SM_Method searchMethodInAProject(string methodName, string typeName, string nsName, IList<ResolveResult> arguments)
+        private SM_Method searchMethodInAProject(SM_Project project, string methodName, string typeName, string nsName, IList<ResolveResult> arguments)
         {
-            foreach (var sm_ns in parentClass.getNamespace().getProject().getAllNamespaces())
+            foreach (var sm_ns in project.getAllNamespaces())
             {
                 if (sm_ns.getName().Equals(nsName))
                 {

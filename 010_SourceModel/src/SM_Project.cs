@@ -355,9 +355,7 @@ namespace SourceModel
 
             }
 
-            createNamespaceDescendentInfo();
-
-            return true;
+            return createNamespaceDescendentInfo();
         }
 
         /// <summary>

@@ -114,17 +114,19 @@ namespace SourceModel
 
         /// <summary>
         /// Resolution order: the owning project's compilation, then projects it references, then
-        /// every other project; the first TypeResolveResult found wins. Returns null on a cached
-        /// miss, when no compilation is available, or when the resolved name is not in the model.
+        /// every other project; the first TypeResolveResult found wins. Returns null on a miss
+        /// cached for the same file, when no compilation is available, or when the resolved name
+        /// is not in the model.
         /// </summary>
         protected SM_Type resolveType(SM_SourceFile sourceFile, SM_Project project, AstNode node)
         {
             string typeName = null, typeNs = null;
 
 
-            // Keyed on the node text alone, so a name that failed in one file or project is
-            // skipped everywhere afterwards.
-            if (HashTable.query(node.ToString()))
+            // Keyed on the file and the node text, so a name that failed in one file is skipped
+            // only in that file afterwards.
+            string key = sourceFile.getFilename() + ":" + node.ToString();
+            if (HashTable.query(key))
                 return null;
             if (node is SimpleType)
             {
@@ -163,7 +165,7 @@ namespace SourceModel
 
             // Only misses are cached; found types are looked up again on each call.
             if (returnedType == null)
-                HashTable.add(node.ToString(), null);
+                HashTable.add(key, null);
 
             return returnedType;
         }

@@ -85,9 +85,9 @@ namespace SourceModel
 
         internal void resolve(ICompilation compilation)
         {
-            // A fresh unresolved file is built from the syntax tree here instead of reusing
-            // unresolvedFile, so the resolver works on its own copy.
-            resolver = new CSharpAstResolver(compilation, syntaxTree, syntaxTree.ToTypeSystem());
+            // The unresolved file already added to the project content is reused, so resolved
+            // entities match the compilation's own.
+            resolver = new CSharpAstResolver(compilation, syntaxTree, (ICSharpCode.NRefactory.CSharp.TypeSystem.CSharpUnresolvedFile)unresolvedFile);
             resolveResult = resolver.Resolve(null, new CancellationToken());            
         }
 

@@ -750,7 +750,10 @@ namespace SourceModel
         {
             List<SM_Type> curList = new List<SM_Type>();
             curList.Add(this);
-            return getAllAncestors(curList);
+            // The type itself is included, so a type and its direct parent share an entry.
+            List<SM_Type> ancestors = getAllAncestors(curList);
+            ancestors.Add(this);
+            return ancestors;
         }
 
         /// <summary>

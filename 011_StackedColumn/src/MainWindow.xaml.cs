@@ -99,6 +99,8 @@ namespace StackedColumn
         public void setChartData(List<StackColumnSeries> chartData)
         {
             this.chartData = chartData;
+            // Shapes of earlier data are dropped, so only this data is drawn.
+            objToDraw.Clear();
             prepareToDraw();
         }
 
@@ -136,8 +138,9 @@ namespace StackedColumn
         {
             int counter = 0;
             // Pixels per smell, mapping the largest stacked total onto the top tick. With
-            // yPtInterval 67 and a largest total of 50, this is 201 / 50 = 4.02 px.
-            double yPtMul = yPtInterval * (MAX_INTERVALS - 1) / (yAxisMax - yAxisMin);
+            // yPtInterval 67 and a largest total of 50, this is 201 / 50 = 4.02 px. With no
+            // smells at all it is 0, and every band is empty.
+            double yPtMul = (yAxisMax == yAxisMin) ? 0 : yPtInterval * (MAX_INTERVALS - 1) / (yAxisMax - yAxisMin);
             double thisHeight, greenHeight, redHeight;
             SolidColorBrush strokeBrush;
             LinearGradientBrush fillBrush;
@@ -331,6 +334,8 @@ namespace StackedColumn
         {
             int segID;
             TextBlock textBlock;
+            // A repeated show replaces what the canvas holds.
+            chartGrid.Children.Clear();
             for (segID = 0; segID < MAX_INTERVALS; segID++)
             {
                 textBlock = new TextBlock();

@@ -52,7 +52,8 @@ namespace TreeMap
         {
             get { return compositeList; }
          
-            // Every assignment resets the thresholds to the ALL defaults, then lays out and draws.
+            // Every assignment resets the thresholds to the ALL defaults, then lays out and draws. A
+            // binding in markup sets the dependency property, whose callback comes here.
             set {
                 // had to do this to set a default value
                 // when doing it the correct way (i.e. at
@@ -72,7 +73,8 @@ namespace TreeMap
         }
 
         public static readonly DependencyProperty CompositeListPropertyProperty =
-            DependencyProperty.Register("CompositeListProperty", typeof(List<CompositeEntity>), typeof(TreeMapControl), new PropertyMetadata(null));
+            DependencyProperty.Register("CompositeListProperty", typeof(List<CompositeEntity>), typeof(TreeMapControl), new PropertyMetadata(null,
+                (d, e) => ((TreeMapControl)d).CompositeListProperty = (List<CompositeEntity>)e.NewValue));
 
 
         public TreeMapControl()
@@ -428,8 +430,7 @@ namespace TreeMap
 
 
         /// <summary>
-        /// Appends to the canvas without clearing it, and needs process to have built shapeList
-        /// first.
+        /// Replaces what the canvas holds, and needs process to have built shapeList first.
         /// </summary>
         public void show()
         {
@@ -439,6 +440,7 @@ namespace TreeMap
            
             
            
+            treeMapGrid.Children.Clear();
             foreach (Shape shape in shapeList)
             {
                 treeMapGrid.Children.Add(shape);

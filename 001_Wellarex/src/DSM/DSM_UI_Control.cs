@@ -69,6 +69,8 @@ namespace Wellarex.DSM
             scopeAllRadio.IsChecked = false;
             projectCombo.IsEnabled = true;
             granularityPrjRadio.IsEnabled = false;
+            // A project granularity left checked falls back to types, the default granularity.
+            if (granularityPrjRadio.IsChecked == true) granularityTypeRadio.IsChecked = true;
         }
 
         /// <summary>

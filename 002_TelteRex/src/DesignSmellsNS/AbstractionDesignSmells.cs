@@ -357,7 +357,9 @@ namespace TelteRex.DesignSmellsNS
                 item.fileName = type.getFilename();
                 item.cause = DSCause.FEW_DATA_FIELDS_ONLY;
                 // Properties are listed first, then fields.
-                if (type.getFieldList().Count > 0)
+                if (type.getPropertyList().Count == 0)
+                    item.instances = getSingleString(type.getFieldList());
+                else if (type.getFieldList().Count > 0)
                     item.instances = getSingleString(type.getPropertyList()) + ", " + getSingleString(type.getFieldList());
                 else
                     item.instances = getSingleString(type.getPropertyList());

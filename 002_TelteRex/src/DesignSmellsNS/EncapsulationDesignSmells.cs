@@ -53,14 +53,14 @@ namespace TelteRex.DesignSmellsNS
             {
                 // Pre-check: fewer checked types than the threshold can never form a large enough
                 // group.
-                List<SM_Type> tempCheckedTypeList = method.getCheckedTypeList();
+                List<SM_Type> tempCheckedTypeList = new List<SM_Type>(method.getCheckedTypeList());
 
                 if (tempCheckedTypeList.Count >= dto.UXP_ENC_Threshold)
                 {
                     for (int i = 0; i < tempCheckedTypeList.Count; i++)
                     {
-                        // Also removes grouped types from the method's list, so each type joins
-                        // only one group and later indices see a shorter list.
+                        // Also removes grouped types from this copy of the method's list, so each
+                        // type joins only one group and later indices see a shorter list.
                         List<SM_Type> typeListFromSameHierarchy = getTypesFromSameHierarchy(tempCheckedTypeList, i);
 
                         if (typeListFromSameHierarchy.Count >= dto.UXP_ENC_Threshold)

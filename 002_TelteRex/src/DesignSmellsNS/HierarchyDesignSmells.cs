@@ -150,13 +150,13 @@ namespace TelteRex.DesignSmellsNS
         {
             foreach (SM_Method aMethod in type.getMethodList()) 
             {
-                List<SM_Type> typeCheckedList = aMethod.getCheckedTypeList();
+                List<SM_Type> typeCheckedList = new List<SM_Type>(aMethod.getCheckedTypeList());
                 if (typeCheckedList.Count >= dto.MIS_HIE_Threshold)
                 {
                     for (int i = 0; i < typeCheckedList.Count; i++) 
                     {
-                        // This call removes the types it groups from typeCheckedList. That is the
-                        // method's own list, so the Count in the loop header shrinks, and later
+                        // This call removes the types it groups from typeCheckedList. That is a copy
+                        // of the method's list, so the Count in the loop header shrinks, and later
                         // indices skip types that have already been grouped.
                         List<SM_Type> tempCheckedTypeList = getTypesNotFromSameHierarchy(typeCheckedList, i);
                         if (tempCheckedTypeList.Count >= dto.MIS_HIE_Threshold) 

@@ -257,7 +257,9 @@ namespace TelteRex.DesignSmellsNS
                 item.className = type.getName();
                 item.fileName = type.getFilename();
                 item.cause = DSCause.ONLY_DATA_FIELDS;
-                if (type.getFieldList().Count > 0)
+                if (type.getPropertyList().Count == 0)
+                    item.instances = getSingleString(type.getFieldList());
+                else if (type.getFieldList().Count > 0)
                     item.instances = getSingleString(type.getPropertyList()) + ", " + getSingleString(type.getFieldList());
                 else
                     item.instances = getSingleString(type.getPropertyList());

@@ -61,7 +61,7 @@ namespace TelteRex.Export
         {
             // StreamWriter created from a path overwrites an existing file, so re-exporting to the
             // same folder replaces earlier results.
-            StreamWriter writer = new StreamWriter(Path.Combine(exportProperties.folderPath, "Wellarex_AnalysisSummary.csv"));
+            using StreamWriter writer = new StreamWriter(Path.Combine(exportProperties.folderPath, "Wellarex_AnalysisSummary.csv"));
             double loc = 0;
             int totalTypes = 0, totalNamespaces = 0, totalImplSmells = 0, totalDesignSmells = 0;
             SM_Project project;
@@ -93,7 +93,7 @@ namespace TelteRex.Export
 
         private void exportImplSmellsTrend(TelteRex.TrendAnalysis.TrendAnalysisUnit unit, string folderPath)
         {
-            StreamWriter writer = new StreamWriter(Path.Combine(folderPath, "Wellarex_ImplSmellsTrend_" + unit.version + ".csv"));
+            using StreamWriter writer = new StreamWriter(Path.Combine(folderPath, "Wellarex_ImplSmellsTrend_" + unit.version + ".csv"));
             writer.WriteLine("Implementation Smells,Namespace,Class,Method,Smell Status");
             foreach (ImplSmellItem smell in unit.ismellsList)
             {
@@ -104,7 +104,7 @@ namespace TelteRex.Export
         }
         private void exportDesignSmellsTrend(TelteRex.TrendAnalysis.TrendAnalysisUnit unit, string folderPath)
         {
-            StreamWriter writer = new StreamWriter(Path.Combine(folderPath, "Wellarex_DesignSmellsTrend_" + unit.version + ".csv"));
+            using StreamWriter writer = new StreamWriter(Path.Combine(folderPath, "Wellarex_DesignSmellsTrend_" + unit.version + ".csv"));
             writer.WriteLine("Design Smells,Namespace,Class,Smell Status");
             foreach (DesignSmellItem smell in unit.dsmellsList)
             {
@@ -117,7 +117,7 @@ namespace TelteRex.Export
 
         private void exportTrendSummary(List<TelteRex.TrendAnalysis.TrendAnalysisUnit> list, string folderPath)
         {
-            StreamWriter writer = new StreamWriter(Path.Combine(folderPath, "Wellarex_TrendSummary.csv"));
+            using StreamWriter writer = new StreamWriter(Path.Combine(folderPath, "Wellarex_TrendSummary.csv"));
             writer.WriteLine("Version,Smells Introduced,Smells Remained,Smells Removed,Total Smells,LOC,Smell Density (per KLOC)");
             foreach (TelteRex.TrendAnalysis.TrendAnalysisUnit unit in list)
             {
@@ -132,7 +132,7 @@ namespace TelteRex.Export
         {
             // The file name embeds the project name, so each checked project gets its own set of
             // files in the same folder.
-            StreamWriter writer = new StreamWriter(Path.Combine(exProperties.folderPath, "Wellarex_" + prj.name + "_ImpSmells.csv"));
+            using StreamWriter writer = new StreamWriter(Path.Combine(exProperties.folderPath, "Wellarex_" + prj.name + "_ImpSmells.csv"));
             AnalyzedProject analyzedProject = getAnalyzedProject(prj.name, exProperties);
             List<ImplSmellItem> list = analyzedProject.getImplSmellList();
             writer.WriteLine(
@@ -149,7 +149,7 @@ namespace TelteRex.Export
 
         private void exportSmellsPrj(Projects prj, ExportProperties exProperties)
         {
-            StreamWriter writer = new StreamWriter(Path.Combine(exProperties.folderPath, "Wellarex_" + prj.name + "_DesignSmells.csv"));
+            using StreamWriter writer = new StreamWriter(Path.Combine(exProperties.folderPath, "Wellarex_" + prj.name + "_DesignSmells.csv"));
             // The four categories are appended in a fixed order, so rows are grouped as
             // abstraction, encapsulation, modularization, then hierarchy.
             List<DesignSmellItem> list = new List<DesignSmellItem>();
@@ -174,7 +174,7 @@ namespace TelteRex.Export
 
         private void exportMethodMetricsPrj(Projects prj, ExportProperties exProperties)
         {
-            StreamWriter writer = new StreamWriter(Path.Combine(exProperties.folderPath, "Wellarex_" + prj.name + "_MethodMetrics.csv"));
+            using StreamWriter writer = new StreamWriter(Path.Combine(exProperties.folderPath, "Wellarex_" + prj.name + "_MethodMetrics.csv"));
             AnalyzedProject analyzedProject = getAnalyzedProject(prj.name, exProperties);
             List<MethodMetricsItem> list = analyzedProject.getMethodMetricsList();
             // The header order must match the field order written in the loop below.
@@ -189,7 +189,7 @@ namespace TelteRex.Export
 
         private void exportClassMetricsPrj(Projects prj, ExportProperties exProperties)
         {
-            StreamWriter writer = new StreamWriter(Path.Combine(exProperties.folderPath, "Wellarex_" + prj.name + "_ClassMetrics.csv"));
+            using StreamWriter writer = new StreamWriter(Path.Combine(exProperties.folderPath, "Wellarex_" + prj.name + "_ClassMetrics.csv"));
             AnalyzedProject analyzedProject = getAnalyzedProject(prj.name, exProperties);
             List<ClassMetricsItem> list = analyzedProject.getClassMetricsList();
             // Thirteen columns. The concatenation below must keep this order.

@@ -171,6 +171,8 @@ namespace TelteRex.Export
                         // after the loop.
                         if (worker != null && worker.CancellationPending)
                         {
+                            exlWorkBook.Close(false, missing, missing);
+                            exlApp.Quit();
                             releaseObject(exlWorkBook);
                             releaseObject(exlApp);
                              
@@ -191,16 +193,22 @@ namespace TelteRex.Export
                 // exportFileName is used as the full path. xlWorkbookNormal is the Excel 97-2003
                 // format, whose sheets hold at most 65,536 rows. In this path every project
                 // appends to the same eight sheets.
-                if (exportProperties.exportFileName == null)
-                    exlWorkBook.SaveAs(System.IO.Path.Combine(folderPath, "Wellarex_" + solutionName + ".xls"), MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
-                else
-                    exlWorkBook.SaveAs(exportProperties.exportFileName, MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
+                try
+                {
+                    if (exportProperties.exportFileName == null)
+                        exlWorkBook.SaveAs(System.IO.Path.Combine(folderPath, "Wellarex_" + solutionName + ".xls"), MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
+                    else
+                        exlWorkBook.SaveAs(exportProperties.exportFileName, MSExcel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, MSExcel.XlSaveAsAccessMode.xlExclusive, MSExcel.XlSaveConflictResolution.xlLocalSessionChanges, missing, missing, missing, missing);
                  
-                // Passing true saves once more under the name just given.
-                exlWorkBook.Close(true, missing, missing);
-                exlApp.Quit();
-                releaseObject(exlWorkBook);
-                releaseObject(exlApp);
+                    // Passing true saves once more under the name just given.
+                    exlWorkBook.Close(true, missing, missing);
+                }
+                finally
+                {
+                    exlApp.Quit();
+                    releaseObject(exlWorkBook);
+                    releaseObject(exlApp);
+                }
                 #endregion
             }
             else
@@ -503,14 +511,8 @@ namespace TelteRex.Export
             catch (Exception ex)
             {
                 // Errors are logged and not rethrown, so the caller's loop carries on to the next
-                // project.
+                // project. The shared workbook and Excel stay open for the caller to save and release.
                 Logger.getInstance().log("Exception occurred - " + ex.Message);
-                if (exlWorkBook != null) releaseObject(exlWorkBook);
-                if (exlApp != null)
-                {
-                    exlApp.Quit();
-                    releaseObject(exlApp);
-                }
             }
         }
 

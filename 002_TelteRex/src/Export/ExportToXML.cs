@@ -37,7 +37,6 @@ namespace TelteRex.Export
             {
                 throw new ArgumentException();
             }
-            XmlWriter xmlWriter;
 
             foreach (Projects aProject in exProperties.projectList)
             {
@@ -45,7 +44,7 @@ namespace TelteRex.Export
                 {
                     // A project name holding characters that are illegal in a path makes
                     // XmlWriter.Create throw.
-                    xmlWriter = XmlWriter.Create(System.IO.Path.Combine(exProperties.folderPath, "Wellarex_" + aProject.name + ".xml"));
+                    using XmlWriter xmlWriter = XmlWriter.Create(System.IO.Path.Combine(exProperties.folderPath, "Wellarex_" + aProject.name + ".xml"));
                     xmlWriter.WriteStartDocument();
                     xmlWriter.WriteStartElement("SmellsAndMetrics");
                     xmlWriter.WriteAttributeString("DetectedBy", "Wellarex");
@@ -66,8 +65,8 @@ namespace TelteRex.Export
                     xmlWriter.WriteEndElement();
                     // WriteEndDocument also closes the still-open SmellsAndMetrics root element.
                     xmlWriter.WriteEndDocument();
-                    // The writer is not in a using block, so an exception thrown partway through
-                    // leaves this file open and half-written.
+                    // The writer is in a using declaration, so an exception thrown partway through
+                    // still closes this file.
                     xmlWriter.Close();
                 }
 
@@ -84,7 +83,7 @@ namespace TelteRex.Export
             {
                 throw new ArgumentException();
             }
-            XmlWriter xmlWriter = XmlWriter.Create(exProperties.exportFileName);
+            using XmlWriter xmlWriter = XmlWriter.Create(exProperties.exportFileName);
             xmlWriter.WriteStartDocument();
             xmlWriter.WriteStartElement("SmellsAndMetrics");
             xmlWriter.WriteAttributeString("DetectedBy", "Wellarex");

@@ -1,0 +1,13 @@
+namespace Lib
+{
+    public class Base
+    {
+        public virtual void start()
+        {
+        }
+    }
+
+    public class Sub : Base
+    {
+    }
+}

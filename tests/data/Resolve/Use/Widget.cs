@@ -1,0 +1,6 @@
+namespace Q
+{
+    class Widget
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Use
+{
+    // Without "using Q", Widget does not resolve here.
+    class X
+    {
+        Widget w;
+    }
+}

@@ -1,0 +1,9 @@
+using Q;
+
+namespace Use
+{
+    class Y
+    {
+        Widget w;
+    }
+}

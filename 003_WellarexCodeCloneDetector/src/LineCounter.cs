@@ -12,7 +12,6 @@ namespace WellarexCodeCloneDetector
 
         internal void addLines(Lines lines)
         {
-            bool isResolved = false;
             Lines widened = null;
             foreach (Lines line in linesList)
             {
@@ -23,7 +22,6 @@ namespace WellarexCodeCloneDetector
                     {
                         line.end = lines.end;
                     }
-                    isResolved = true;
                     widened = line;
                     break;
                 }
@@ -39,13 +37,12 @@ namespace WellarexCodeCloneDetector
                     {
                         line.end = lines.end;
                     }
-                    isResolved = true;
                     widened = line;
                     break;
                 }
 
             }
-            if (!isResolved)
+            if (widened == null)
             {
                 linesList.Add(lines);
             }

@@ -173,9 +173,7 @@ namespace PieMetricChart
                 pie.Radius = drawParams.Radius;
             }
 
-            // Clearing first keeps show from adding the same shapes a second time, since showPie
-            // adds every slice to the grid.
-            MetricPieGrid.Children.Clear();
+            // showPie clears the grid before adding the resized slices again.
             show(this.currentMetricType);
         }
 

@@ -153,8 +153,8 @@ namespace PieMetricChart
         }
 
         /// <summary>
-        /// The existing shapes are resized in place. The grid is then cleared so that show does not
-        /// add them a second time. This does nothing until show has run at least once, because
+        /// The existing shapes are resized in place, and show, whose showPie clears the grid first,
+        /// adds them again. This does nothing until show has run at least once, because
         /// currentPieList is null until it has.
         /// </summary>
         private void redraw()
@@ -166,7 +166,6 @@ namespace PieMetricChart
                 p.CentreY = drawParams.CenterY;
                 p.Radius = drawParams.Radius;
             }
-            MetricPieGrid.Children.Clear();
             show(currentMetricType);
         }
 

@@ -15,11 +15,11 @@ namespace WellarexCodeCloneDetector
         public SM_Type typeObj { get; set; }
         public int StartLineNumber { get; set; }
         public int EndLineNumber { get; set; }
-        public Clone(SM_Type filename, int startlinenumber, int endlinenumber)
+        public Clone(SM_Type type, int startLineNumber, int endLineNumber)
         {
-            this.typeObj = filename;
-            this.StartLineNumber = startlinenumber;
-            this.EndLineNumber = endlinenumber;
+            this.typeObj = type;
+            this.StartLineNumber = startLineNumber;
+            this.EndLineNumber = endLineNumber;
         }
     }
 }

@@ -29,12 +29,12 @@ namespace WellarexCodeCloneDetector
         /// </summary>
         public List<CloneSet> ClusterCodeClone(List<SM_Type> FileName, List<int> StartLineNumber,
                                                List<int> EndLineNumber, List<SM_Type> DuplicateFileName,
-                                               List<int> DuplicateStartLineNumber, List<int> DuplicateEndLineNumber, List<int> indexlist, int[][] initaljaggedarray, List<int> sets, List<SM_Type> fileidinit, List<int> startindexlistinit)
+                                               List<int> DuplicateStartLineNumber, List<int> DuplicateEndLineNumber, List<int> indexlist, int[][] initialJaggedArray, List<int> sets, List<SM_Type> fileidinit, List<int> startindexlistinit)
         {
 
             filenameid = fileidinit;
             indexinitid = startindexlistinit;
-            initialallentryarray = initaljaggedarray;
+            initialallentryarray = initialJaggedArray;
             int i = 0, indx = 0, startingIndex = sets[0];
             Dictionary<int, StringBuilder> clusterdict = new Dictionary<int, StringBuilder>();
 
@@ -56,20 +56,20 @@ namespace WellarexCodeCloneDetector
                 }
                 // Pairs in one group are clustered by span length, so pairs of equal length land
                 // in one clone set.
-                int lenth = EndLineNumber[j] - StartLineNumber[j];
+                int length = EndLineNumber[j] - StartLineNumber[j];
                 StringBuilder value;
-                if (clusterdict.TryGetValue(lenth, out value))
+                if (clusterdict.TryGetValue(length, out value))
                 {
 
                     // Indexes are kept as a comma list and split again in getcluster.
-                    clusterdict[lenth].Append("," + j);
+                    clusterdict[length].Append("," + j);
                     i++;
                 }
                 else
                 {
                     StringBuilder Indexlist = new StringBuilder();
                     Indexlist.Append(j);
-                    clusterdict.Add(lenth, Indexlist);
+                    clusterdict.Add(length, Indexlist);
                     i++;
                 }
 
@@ -130,7 +130,6 @@ namespace WellarexCodeCloneDetector
                 string[] s = (entry.Value.ToString()).Split(',');
                 int[] temp = s.Select(n => Convert.ToInt32(n)).ToArray(); //List of indexes in cluster Ascending order 
                 CloneSet clusterSet = new CloneSet();
-                List<int> itemstoremove = new List<int>();
                 ClusterAllSameCloneWithDuplicateEntry(FileName, StartLineNumber, EndLineNumber, DuplicateFileName, DuplicateStartLineNumber, DuplicateEndLineNumber, temp, clusterSet);
                 GetDistinctClone(clusterSet);
                 totalclone.Add(clusterSet);
@@ -166,12 +165,10 @@ namespace WellarexCodeCloneDetector
             {
                 int[] t = indextodelete.Distinct().ToArray();
                 Array.Sort(t);
-                int ind= 0;
                 for (int s = 0; s < t.Length; s++)
                 {
                     
                     clonesetobj.clonesets[t[s]] = null;
-                    ind += 1; ;
                 }
                 indextodelete.Clear();
             }

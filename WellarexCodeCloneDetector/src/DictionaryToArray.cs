@@ -9,46 +9,46 @@ namespace WellarexCodeCloneDetector
     /// <summary>
     /// Expands each hash group of two or more windows into all index pairs.
     /// </summary>
-    class DIctionaryToArray
+    class DictionaryToArray
     {
-        public int ClonesSaveIntoJaggedArray(Dictionary<string, StringBuilder> hashCodeCollector, ref int[][] clones, ref int[][] initalArrayuseinclustering)
+        public int ClonesSaveIntoJaggedArray(Dictionary<string, StringBuilder> hashCodeCollector, ref int[][] clones, ref int[][] initialArrayUseInClustering)
         {
-            int counter = 0, lenth = 0, looppointer = 0;
+            int counter = 0, length = 0, looppointer = 0;
             // Sized to all hashes; slots past the repeated groups stay null.
-            initalArrayuseinclustering = new int[hashCodeCollector.Count][];
+            initialArrayUseInClustering = new int[hashCodeCollector.Count][];
             foreach (KeyValuePair<string, StringBuilder> entry in hashCodeCollector)
             {
                 string[] s = (entry.Value.ToString()).Split(',');
                 // Indexes are ascending because hashindex only grows as windows are recorded.
-                int[] indexsarray = s.Select(n => Convert.ToInt32(n)).ToArray(); //List of indexes in cluster Ascending order 
+                int[] indexArray = s.Select(n => Convert.ToInt32(n)).ToArray(); //List of indexes in cluster Ascending order 
 
-                if ((lenth = indexsarray.Length) > 1) // Block should have more than 1 entry
+                if ((length = indexArray.Length) > 1) // Block should have more than 1 entry
                 {
-                    initalArrayuseinclustering[looppointer] = indexsarray;
+                    initialArrayUseInClustering[looppointer] = indexArray;
                     looppointer++;
-                    if (lenth == 2)
+                    if (length == 2)
                     {
-                        clones[counter] = indexsarray;
+                        clones[counter] = indexArray;
                         counter++;
                     }
                     else
                     {
                         // Every unordered pair, i before j, so the first element of each pair is
                         // always the smaller index.
-                        for (int i = 0; i < lenth - 1; i++)
+                        for (int i = 0; i < length - 1; i++)
                         {
-                            for (int j = i + 1; j < lenth; j++)
+                            for (int j = i + 1; j < length; j++)
                             {
                                 clones[counter] = new int[2];
-                                clones[counter][0] = indexsarray[i];
-                                clones[counter][1] = indexsarray[j];
+                                clones[counter][0] = indexArray[i];
+                                clones[counter][1] = indexArray[j];
                                 counter++;
                             }
                         }
                     }
                 }
             }
-            // Number of pairs written; equals the total computed by GetLenth.
+            // Number of pairs written; equals the total computed by GetLength.
             return counter;
         }
 

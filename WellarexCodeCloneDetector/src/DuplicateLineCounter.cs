@@ -3,14 +3,14 @@ using SourceModel;
 namespace WellarexCodeCloneDetector
 {
     /**
-     *  This class count and provides the number of duplicte lines.
+     *  This class count and provides the number of duplicate lines.
      *  This class depend on the CloneSetList.
      */
     public class DuplicateLineCounter
     {
 
         /**
-         * This method count and product the count of total duplicatue lines present in
+         * This method count and product the count of total duplicate lines present in
          * the virtual file system. Method require cloneSetList to count the duplicate
          * lines.
          *

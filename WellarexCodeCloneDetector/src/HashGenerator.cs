@@ -10,16 +10,16 @@ namespace WellarexCodeCloneDetector
     /// Hashes each run of threshold consecutive stripped lines with MD5 and groups window indexes
     /// by hash.
     /// </summary>
-    class HashGenrator
+    class HashGenerator
     {
         int minLinesThreshold;
-        public HashGenrator(int minLinesThreshold)
+        public HashGenerator(int minLinesThreshold)
         {
             this.minLinesThreshold = minLinesThreshold;
         }
         public void GetHashList(SM_Type type, string[] data, ref List<SM_Type> fileName, ref Dictionary<string, StringBuilder> hashCodeCollector, ref List<int> startLineNumber, ref int hashindex)
         {
-            string ThersholdCode = "";
+            string thresholdCode = "";
             // Create a new MD5 instance.
             using (MD5 md5Hash = MD5.Create())
             {
@@ -31,10 +31,10 @@ namespace WellarexCodeCloneDetector
                     for (int i = 0; i < data.Length - (minLinesThreshold - 1); i++)
                     {
                         //Code to combine threshold number of lines.
-                        ThersholdCode = "";
-                        ThersholdCode = CodeString(data, i, ThersholdCode);
+                        thresholdCode = "";
+                        thresholdCode = CodeString(data, i, thresholdCode);
                         //Calling of MD5 hashcode method
-                        String HashString = GetMD5Hash(md5Hash, ThersholdCode);
+                        String HashString = GetMD5Hash(md5Hash, thresholdCode);
                         //For first time
                         StringBuilder HasCounter;
                         if (hashCodeCollector.TryGetValue(HashString, out HasCounter))
@@ -59,15 +59,15 @@ namespace WellarexCodeCloneDetector
             }
         }
 
-        private string CodeString(string[] data, int i, string ThersholdCode)
+        private string CodeString(string[] data, int i, string thresholdCode)
         {
             for (int j = i; j < i + minLinesThreshold; j++)
             {
                 // Lines are joined with no separator, so the window hash depends only on the
                 // stripped text.
-                ThersholdCode += data[j];
+                thresholdCode += data[j];
             }
-            return ThersholdCode;
+            return thresholdCode;
         }
 
         private string GetMD5Hash(MD5 md5Hash, string input)

@@ -7,23 +7,22 @@ namespace WellarexCodeCloneDetector
 {
     class TotalNumberofCloneWithoutUnionCounter
     {
-        public int GetLenth(Dictionary<string, StringBuilder> hashCodeCollector, ref List<int> Total2DSets)
+        public int GetLength(Dictionary<string, StringBuilder> hashCodeCollector, ref List<int> Total2DSets)
         {
 
-            int indextosend = 0, lenth = 0;
+            int indextosend = 0, length = 0;
             foreach (KeyValuePair<string, StringBuilder> entry in hashCodeCollector)
             {
-                lenth = 0;
                 string[] s = (entry.Value.ToString()).Split(','); //clan values
                 int[] temp = s.Select(n => Convert.ToInt32(n)).ToArray(); //List of indexes in cluster Ascending order
-                if ((lenth = temp.Length) > 1)
+                if ((length = temp.Length) > 1)
                 {
                     // Pairs among n windows, e.g. 3 windows give 3 pairs.
-                    int SquareOfLenth = lenth * (lenth - 1) / 2;
+                    int pairCount = length * (length - 1) / 2;
                     // One entry per repeated hash, in dictionary order, used by Clustering as
                     // group boundaries.
-                    Total2DSets.Add(SquareOfLenth);
-                    indextosend += SquareOfLenth;
+                    Total2DSets.Add(pairCount);
+                    indextosend += pairCount;
                 }
             }
             return indextosend;

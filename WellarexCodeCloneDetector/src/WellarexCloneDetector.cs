@@ -46,15 +46,15 @@ namespace WellarexCodeCloneDetector
             {
                 return new List<CloneSet>();
             }
-            DIctionaryToArray Objdicttoarray = new DIctionaryToArray();
-            TotalNumberofCloneWithoutUnionCounter TotalnumberofClonecounter = new TotalNumberofCloneWithoutUnionCounter();
+            DictionaryToArray dictionaryToArray = new DictionaryToArray();
+            TotalNumberofCloneWithoutUnionCounter totalNumberOfCloneCounter = new TotalNumberofCloneWithoutUnionCounter();
             // Sizes the pair array: a hash shared by n windows yields n*(n-1)/2 pairs, e.g. 4
             // windows give 6.
-            int indextocloses = TotalnumberofClonecounter.GetLenth(hashCodeCollector, ref Total2DSet);
-            this.clones = new int[indextocloses][];
-            // The hash dictionary must be enumerated in the same order here as in GetLenth so
+            int pairTotal = totalNumberOfCloneCounter.GetLength(hashCodeCollector, ref Total2DSet);
+            this.clones = new int[pairTotal][];
+            // The hash dictionary must be enumerated in the same order here as in GetLength so
             // group sizes line up with Total2DSet.
-            counter = Objdicttoarray.ClonesSaveIntoJaggedArray(hashCodeCollector, ref clones, ref initarrayuseforclustering);
+            counter = dictionaryToArray.ClonesSaveIntoJaggedArray(hashCodeCollector, ref clones, ref initarrayuseforclustering);
             if (counter != 0)
             {
                 UnionClones ObjUnionclone = new UnionClones(minLinesThreshold);
@@ -71,7 +71,7 @@ namespace WellarexCodeCloneDetector
          */
         public void setData(SM_Type type, String data, ref Int32 hashindex)
         {
-            HashGenrator hashcodegenrator = new HashGenrator(minLinesThreshold);
+            HashGenerator hashCodeGenerator = new HashGenerator(minLinesThreshold);
             string[] values = data.Split('\n');
             for (int i = 0; i < values.Length; i++)
             {
@@ -93,7 +93,7 @@ namespace WellarexCodeCloneDetector
                     values[i] = "\n";
                 }
             }
-            hashcodegenrator.GetHashList(type, values, ref FileNames, ref hashCodeCollector, ref startLineNumber, ref hashindex);
+            hashCodeGenerator.GetHashList(type, values, ref FileNames, ref hashCodeCollector, ref startLineNumber, ref hashindex);
         }
 
     }

@@ -78,7 +78,7 @@ namespace RaldeRel
         }
         #endregion
         /*
-        * Populate the data matrix header with well formated text.
+        * Populate the data matrix header with well formatted text.
         */
         public void populate(String[,] matrix, String[] classNameList, ListBox dataMatrixListBox, ListBox columnHeaderListBox, ListBox classNameListBox, IDSM_MsgUpdate dsmDoc)
         {
@@ -217,7 +217,6 @@ namespace RaldeRel
             TextBlock text;
             foreach (String s in this.classNameList)
             {
-                text = null;
                 text = new TextBlock();
                 // The header label starts with the row index, so it matches the numbered column
                 // header. For example, row 3 for "Foo" reads "3  Foo".
@@ -230,7 +229,7 @@ namespace RaldeRel
                 this.textBlockPool[count] = text;
                 
                 count++;
-                setclasslistcolor(text);
+                setClassListColor(text);
 
                 classNameListBox.Items.Add(text);
             }
@@ -243,14 +242,14 @@ namespace RaldeRel
             // MouseMove having set that index before the leave event. The index is then cleared,
             // so moving back onto the same header highlights it again.
             if (cur_RowHeaderHoverIndex != -1)
-                this.setclasslistcolor(this.textBlockPool[cur_RowHeaderHoverIndex]);    
+                this.setClassListColor(this.textBlockPool[cur_RowHeaderHoverIndex]);    
             cur_RowHeaderHoverIndex = -1;
         }
 
         private void textBlock_classMouseMove(object sender,MouseEventArgs e)
         {
             // Moving onto the class header clears any highlight left on the data matrix.
-            this.setDefaltBackground();
+            this.setDefaultBackground();
             TextBlock textSender = (TextBlock)sender;
             // The header is recolored only when the hovered index changes, which avoids redrawing
             // on every mouse move.
@@ -259,20 +258,20 @@ namespace RaldeRel
                 //Tag is the index of the mouse pointed textblock. Use it to change colors.
                 if (cur_RowHeaderHoverIndex != -1)
                 {
-                    this.setclasslistcolor(this.textBlockPool[cur_RowHeaderHoverIndex]);
+                    this.setClassListColor(this.textBlockPool[cur_RowHeaderHoverIndex]);
                 }
                 cur_RowHeaderHoverIndex = (int)textSender.Tag;
-                this.setclasslistcolorhover(this.textBlockPool[cur_RowHeaderHoverIndex]);
+                this.setClassListHoverColor(this.textBlockPool[cur_RowHeaderHoverIndex]);
 
             }
         }
 
-        private void setclasslistcolor(TextBlock tx)
+        private void setClassListColor(TextBlock tx)
         {
             tx.Background = columnHeaderBrush;
         }
 
-        private void setclasslistcolorhover(TextBlock tx)
+        private void setClassListHoverColor(TextBlock tx)
         {
             tx.Background = columnHeaderHoverBrush;
         }
@@ -283,15 +282,15 @@ namespace RaldeRel
         private void dataMatrixListBox_MouseLeave(object sender, MouseEventArgs e)
         {
             //Set the previously changed colors back to normal
-            this.setDefaltBackground();
+            this.setDefaultBackground();
         }
 
         /// <summary>
-        /// Restores only the L-shape that sethovebackground painted: column lastY from row lastX up
+        /// Restores only the L-shape that setHoverBackground painted: column lastY from row lastX up
         /// to row 0, and row lastX from column lastY left to column 0. For a hover at (3,1), that
         /// is cells (0..3,1) and (3,0..1).
         /// </summary>
-        private void setDefaltBackground()
+        private void setDefaultBackground()
         {
             if (lastX != -1)
             {
@@ -330,7 +329,7 @@ namespace RaldeRel
         /// The x and y arguments are not read. The highlighted cells come from lastX and lastY, so
         /// the caller must set those first.
         /// </summary>
-        private void sethovebackground(int x, int y)
+        private void setHoverBackground(int x, int y)
         {
             if (lastX != -1)
             {
@@ -371,10 +370,10 @@ namespace RaldeRel
             Point tag = (Point)textSender.Tag;
 
             //Manage the background color change of the upper triangle and lower triangle sides.
-            this.setDefaltBackground();
+            this.setDefaultBackground();
             lastX = (int)tag.X;
             lastY = (int)tag.Y;
-            this.sethovebackground(lastX, lastY);
+            this.setHoverBackground(lastX, lastY);
 
             // Both null and "" count as no dependency.
             if ((matrix[lastX, lastY] != null) && (!matrix[lastX, lastY].Equals("")))

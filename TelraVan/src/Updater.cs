@@ -35,12 +35,12 @@ namespace TelraVan {
             //RunWorkerCompleted events. 
             //Background Worker is used because the main UI thread should not be occupied with 
             //a task of checking update online
-            BackgroundWorker backgroundWorker1 = new BackgroundWorker();
-            backgroundWorker1.DoWork +=
+            BackgroundWorker backgroundWorker = new BackgroundWorker();
+            backgroundWorker.DoWork +=
                 new DoWorkEventHandler(BackgroundWorkerDoWork);
-            backgroundWorker1.RunWorkerCompleted +=
+            backgroundWorker.RunWorkerCompleted +=
                 new RunWorkerCompletedEventHandler(backgroundWorker_RunWorkerCompleted);
-            backgroundWorker1.RunWorkerAsync();
+            backgroundWorker.RunWorkerAsync();
         }
 
         //After completion of background worker's task

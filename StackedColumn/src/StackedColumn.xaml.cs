@@ -35,9 +35,9 @@ namespace StackedColumn
         const int COLWIDTH = 26;
         const int STROKE_THICKNESS = 2;
 
-        const string RED_BOARDER = "#FFcb4335";
-        const string ORANGE_BOARDER = "#FFF39c12";
-        const string GREEN_BOARDER = "#FF28B463";
+        const string RED_BORDER = "#FFcb4335";
+        const string ORANGE_BORDER = "#FFF39c12";
+        const string GREEN_BORDER = "#FF28B463";
 
         public delegate void InvokeQuery (Query q);
 
@@ -73,8 +73,8 @@ namespace StackedColumn
 
         double[] yAxisData = new double[MAX_INTERVALS];
         string[] xAxisData = new string[MAX_ALLOWED_RECORDS];
-        double[] xAxisCordinates = new double[MAX_ALLOWED_RECORDS];
-        double[] yAxisCordinates = new double[MAX_ALLOWED_RECORDS];
+        double[] xAxisCoordinates = new double[MAX_ALLOWED_RECORDS];
+        double[] yAxisCoordinates = new double[MAX_ALLOWED_RECORDS];
         string[] yAxisIntervals = new string[MAX_INTERVALS];
 
         List<StackColumnSeries> chartData;
@@ -108,7 +108,7 @@ namespace StackedColumn
         {
             highlightFill = getBrush(0xFF, 195, 155, 211, 155, 89, 182);
             highlightStroke = (SolidColorBrush)new BrushConverter().ConvertFrom("#9B59B6");
-            // Order matters: prepareXaxis fills xAxisCordinates and prepareYaxis sets yPtInterval
+            // Order matters: prepareXaxis fills xAxisCoordinates and prepareYaxis sets yPtInterval
             // and yAxisMax, and prepareColumns reads all three.
             prepareAxis();
             prepareXaxis();
@@ -126,7 +126,7 @@ namespace StackedColumn
             //Vertical points
             for (int i = 0; i < chartData.Count; i++)
             {
-                xAxisCordinates[i] = XBASE + xPtInterval * i;
+                xAxisCoordinates[i] = XBASE + xPtInterval * i;
 
                 //  Create a line segment class
                 MyLine line = new MyLine(new Point(XBASE + xPtInterval * i, XY1 - 2), new Point(XBASE + xPtInterval * i, XY1 + 2));
@@ -152,25 +152,25 @@ namespace StackedColumn
                 greenHeight = Math.Abs(YBASE - (data.smellsRemained + data.smellsIntroduced) * yPtMul);
                 redHeight = Math.Abs(YBASE - (data.smellsRemoved + data.smellsRemained + data.smellsIntroduced) * yPtMul);
 
-                strokeBrush = (SolidColorBrush)new BrushConverter().ConvertFrom(RED_BOARDER);
+                strokeBrush = (SolidColorBrush)new BrushConverter().ConvertFrom(RED_BORDER);
                 fillBrush = getBrush(0xFF, 241, 148, 138, 203, 67, 53);
 
                 // The second argument is the pixel size and the third the top edge. The introduced
                 // band sits on the base line, the remained band above it, and the removed band on
                 // top.
-                prepareAColumn(xAxisCordinates[counter], YBASE - thisHeight, thisHeight, strokeBrush, fillBrush, data.version, 0);
+                prepareAColumn(xAxisCoordinates[counter], YBASE - thisHeight, thisHeight, strokeBrush, fillBrush, data.version, 0);
 
-                strokeBrush = (SolidColorBrush)new BrushConverter().ConvertFrom(ORANGE_BOARDER);
+                strokeBrush = (SolidColorBrush)new BrushConverter().ConvertFrom(ORANGE_BORDER);
                 fillBrush = getBrush(0xFF, 250, 215, 160, 243, 156, 18);
 
                 // thisHeight - greenHeight equals smellsRemained * yPtMul, and greenHeight is this
                 // band's top.
-                prepareAColumn(xAxisCordinates[counter], thisHeight - greenHeight, greenHeight, strokeBrush, fillBrush, data.version, 1);
+                prepareAColumn(xAxisCoordinates[counter], thisHeight - greenHeight, greenHeight, strokeBrush, fillBrush, data.version, 1);
 
-                strokeBrush = (SolidColorBrush)new BrushConverter().ConvertFrom(GREEN_BOARDER);
+                strokeBrush = (SolidColorBrush)new BrushConverter().ConvertFrom(GREEN_BORDER);
                 fillBrush = getBrush(0xFF, 171, 235, 198, 40, 180, 99);
 
-                prepareAColumn(xAxisCordinates[counter], greenHeight - redHeight, redHeight, strokeBrush, fillBrush, data.version, 2);
+                prepareAColumn(xAxisCoordinates[counter], greenHeight - redHeight, redHeight, strokeBrush, fillBrush, data.version, 2);
 
                 counter++;
             }

@@ -390,18 +390,18 @@ namespace TreeMap
         /// </summary>
         private System.Windows.Media.LinearGradientBrush getBrush(string firstColor, string secondColor) {
             
-            System.Windows.Media.LinearGradientBrush skyBrush = new System.Windows.Media.LinearGradientBrush();
-            skyBrush.StartPoint = new System.Windows.Point(0.0, 0);
-            skyBrush.EndPoint = new System.Windows.Point(1, 1);
-            GradientStop skyBrushGradient1 = new GradientStop();
-            skyBrushGradient1.Color = (Color)ColorConverter.ConvertFromString(firstColor);
-            skyBrushGradient1.Offset = .25;
-            GradientStop skyBrushGradient2 = new GradientStop();
-            skyBrushGradient2.Color = (Color)ColorConverter.ConvertFromString(secondColor);
-            skyBrushGradient2.Offset = 1.0;
-            skyBrush.GradientStops.Add(skyBrushGradient1);
-            skyBrush.GradientStops.Add(skyBrushGradient2);
-            return skyBrush;
+            System.Windows.Media.LinearGradientBrush brush = new System.Windows.Media.LinearGradientBrush();
+            brush.StartPoint = new System.Windows.Point(0.0, 0);
+            brush.EndPoint = new System.Windows.Point(1, 1);
+            GradientStop firstStop = new GradientStop();
+            firstStop.Color = (Color)ColorConverter.ConvertFromString(firstColor);
+            firstStop.Offset = .25;
+            GradientStop secondStop = new GradientStop();
+            secondStop.Color = (Color)ColorConverter.ConvertFromString(secondColor);
+            secondStop.Offset = 1.0;
+            brush.GradientStops.Add(firstStop);
+            brush.GradientStops.Add(secondStop);
+            return brush;
         }
 
 

@@ -134,9 +134,9 @@ namespace Sunburst
 
             donutPieList.Add(pie);
 
-            foreach (TypePie pie1 in typeList)
+            foreach (TypePie typePie in typeList)
             {
-                donutPieList = pie1.getDonutPieList(donutPieList);
+                donutPieList = typePie.getDonutPieList(donutPieList);
             }
 
             return donutPieList;

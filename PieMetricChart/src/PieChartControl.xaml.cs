@@ -60,7 +60,7 @@ namespace PieMetricChart
             metricsPies = new List<ClassMetricsPie>();
 
             MetricsPieFactory metricsPieFactory = new MetricsPieFactory(drawParams, this);
-            foreach(MetricType metricType in Enum.GetValues(typeof(MetricType)).Cast<MetricType>().ToList())
+            foreach(MetricType metricType in Enum.GetValues<MetricType>())
             {
                 metricsPies.Add(metricsPieFactory.getMetricPie(metricType));
             }

@@ -38,7 +38,7 @@ namespace PieMetricChart
             MetricsPieFactory factory = new MetricsPieFactory(drawParams, this);
             // This builds one pie per MethodMetricType value, so getMetricPie finds a pie for
             // every value of the enum.
-            foreach (MethodMetricType type in Enum.GetValues(typeof(MethodMetricType)).Cast<MethodMetricType>())
+            foreach (MethodMetricType type in Enum.GetValues<MethodMetricType>())
             {
                 metricsPies.Add(factory.getMetricPie(type));
             }

@@ -628,14 +628,14 @@ namespace SourceModel
             }
 
             addStaticReferredTypes();
-            addUnonymousTypeReferences();
+            addAnonymousTypeReferences();
         }
 
         /// <summary>
         /// Resolves every SimpleType or MemberType that appears inside return statements, such as
         /// `return new Foo()`, and records each one that resolves to a project type.
         /// </summary>
-        private void addUnonymousTypeReferences()
+        private void addAnonymousTypeReferences()
         {
             AstNode methodBodyNode;
             if (methodDecl != null)
@@ -974,7 +974,7 @@ namespace SourceModel
             return null;
         }
 
-        internal List<SM_Type> getRefferedTypes()
+        internal List<SM_Type> getReferredTypes()
         {
             return this.referredTypes;
         }

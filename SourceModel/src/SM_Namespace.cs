@@ -15,7 +15,7 @@ namespace SourceModel
         private List<Tuple<NamespaceDeclaration, SM_SourceFile>> namespaceSFileTupleList = new List<Tuple<NamespaceDeclaration, SM_SourceFile>>();
         private List<SM_Type> typeList = new List<SM_Type>();
         /// <summary>
-        /// Stays -1 until setDSMindex assigns this namespace its position in the matrix.
+        /// Stays -1 until setDSMIndex assigns this namespace its position in the matrix.
         /// </summary>
         private int indexDSM = -1;
         private List<SM_RefCountNs> fanOutNsWithRefCountList = new List<SM_RefCountNs>();
@@ -31,7 +31,7 @@ namespace SourceModel
         /// Called when a file declares a name this project already has; the declaration is added
         /// without changing the name or the project.
         /// </summary>
-        internal void addNamespaceDeclation(NamespaceDeclaration nameDecl, SM_SourceFile sourceFile)
+        internal void addNamespaceDeclaration(NamespaceDeclaration nameDecl, SM_SourceFile sourceFile)
         {
             namespaceSFileTupleList.Add(new Tuple<NamespaceDeclaration, SM_SourceFile>(nameDecl, sourceFile));
         }
@@ -119,7 +119,7 @@ namespace SourceModel
 
         #region DSM
 
-        public void setDSMindex(int p)
+        public void setDSMIndex(int p)
         {
             indexDSM = p;
         }
@@ -138,7 +138,7 @@ namespace SourceModel
                   bool found = false;
                   foreach (SM_RefCountNs sm_RefCountNs in fanOutNsWithRefCountList)
                   {
-                    if (sm_RefCountNs.refferedNs.Equals(fanOutType.type.getNamespace()))
+                    if (sm_RefCountNs.referredNs.Equals(fanOutType.type.getNamespace()))
                     {
                         sm_RefCountNs.refCount = sm_RefCountNs.refCount + 1;
                       found = true;
@@ -150,10 +150,10 @@ namespace SourceModel
                   if (!found && !fanOutType.type.getNamespace().Equals(this))
                   {
                     SM_RefCountNs namespaceWithRefCount = new SM_RefCountNs();
-                    namespaceWithRefCount.refferedNs = fanOutType.type.getNamespace();
+                    namespaceWithRefCount.referredNs = fanOutType.type.getNamespace();
                     // refIndex is copied when the entry is created, so every namespace must have
                     // its index set before this runs.
-                    namespaceWithRefCount.refIndex = namespaceWithRefCount.refferedNs.getDSMIndex();
+                    namespaceWithRefCount.refIndex = namespaceWithRefCount.referredNs.getDSMIndex();
                     fanOutNsWithRefCountList.Add(namespaceWithRefCount);
                   }
                 }
@@ -165,7 +165,7 @@ namespace SourceModel
             return indexDSM;
         }
 
-        public List<SM_RefCountNs> getfanOutWithRefCountList()
+        public List<SM_RefCountNs> getFanOutWithRefCountList()
         {
             return fanOutNsWithRefCountList;
         }

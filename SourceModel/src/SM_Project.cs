@@ -17,7 +17,7 @@ namespace SourceModel
 {
     /// <summary>
     /// One MSBuild project. Call loadProject first, then generateSourceModel, then
-    /// generateSourceModelSecondPass. For the matrix, every project needs setDSMindex before
+    /// generateSourceModelSecondPass. For the matrix, every project needs setDSMIndex before
     /// populateDSMArray runs.
     /// </summary>
     public class SM_Project
@@ -88,10 +88,10 @@ namespace SourceModel
 
         private ICollection<string> projectReferenceItems;
 
-        internal SM_Project(string projectName, SM_ProjectList sM_ProjectList)
+        internal SM_Project(string projectName, SM_ProjectList projectList)
         {
             prjFullName = projectName;
-            allProjectList = sM_ProjectList;
+            allProjectList = projectList;
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace SourceModel
                 {
                     if (ns.getName().Equals(nameDecl.Name))
                     {
-                        ns.addNamespaceDeclation(nameDecl, cunit);
+                        ns.addNamespaceDeclaration(nameDecl, cunit);
                         csNamespaceList.Add(ns);
                         isNamespaceExist = true;
                     }
@@ -524,7 +524,7 @@ namespace SourceModel
         private int dsmIndex = -1;
         private List<SM_RefCountPrj> fanOutPrjWithRefCountList = new List<SM_RefCountPrj>();
 
-        public void setDSMindex(int p)
+        public void setDSMIndex(int p)
         {
             dsmIndex = p;
         }
@@ -545,7 +545,7 @@ namespace SourceModel
                         bool found = false;
                         foreach (SM_RefCountPrj sm_RefCountPrj in fanOutPrjWithRefCountList)
                         {
-                            if (sm_RefCountPrj.refferedPrj.Equals(fanOutType.type.getNamespace().getProject()))
+                            if (sm_RefCountPrj.referredPrj.Equals(fanOutType.type.getNamespace().getProject()))
                             {
                                 sm_RefCountPrj.refCount = sm_RefCountPrj.refCount + 1;
                                 found = true;
@@ -555,8 +555,8 @@ namespace SourceModel
                         if (!found && !fanOutType.type.getNamespace().getProject().Equals(this))
                         {
                             SM_RefCountPrj prjWithRefCount = new SM_RefCountPrj();
-                            prjWithRefCount.refferedPrj = fanOutType.type.getNamespace().getProject();
-                            prjWithRefCount.refIndex = prjWithRefCount.refferedPrj.getDSMIndex();
+                            prjWithRefCount.referredPrj = fanOutType.type.getNamespace().getProject();
+                            prjWithRefCount.refIndex = prjWithRefCount.referredPrj.getDSMIndex();
                             fanOutPrjWithRefCountList.Add(prjWithRefCount);
                         }
                     }
@@ -569,7 +569,7 @@ namespace SourceModel
             return dsmIndex;
         }
 
-        public List<SM_RefCountPrj> getfanOutWithRefCountList()
+        public List<SM_RefCountPrj> getFanOutWithRefCountList()
         {
             return fanOutPrjWithRefCountList;
         }

@@ -606,7 +606,7 @@ namespace SourceModel
             }
             foreach (SM_Method method in methodList)
             {
-                addUniqueRange(fanOutTypeList, method.getRefferedTypes());
+                addUniqueRange(fanOutTypeList, method.getReferredTypes());
             }
         }
 
@@ -621,7 +621,7 @@ namespace SourceModel
             }
             foreach (SM_Method method in methodList)
             {
-                addWithRefCountRange(method.getRefferedTypes());
+                addWithRefCountRange(method.getReferredTypes());
             }
             
         }
@@ -679,7 +679,7 @@ namespace SourceModel
             }
         }
 
-        public void setDSMindex(int p)
+        public void setDSMIndex(int p)
         {
             indexDSM = p;
         }
@@ -696,12 +696,12 @@ namespace SourceModel
             }
         }
 
-        public int getDSMindex()
+        public int getDSMIndex()
         {
             return indexDSM;
         }
 
-        public bool isDupNameFount()
+        public bool isDupNameFound()
         {
             return duplicateNameFound;
         }

@@ -8,7 +8,7 @@ namespace SourceModel.DSM
     /// </summary>
     public class SM_RefCountNs
     {
-        public SM_Namespace refferedNs;
+        public SM_Namespace referredNs;
         public SM_RefCountNs()
         {
             refCount = 1;

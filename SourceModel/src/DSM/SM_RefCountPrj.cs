@@ -8,7 +8,7 @@ namespace SourceModel.DSM
     /// </summary>
     public class SM_RefCountPrj
     {
-        public SM_Project refferedPrj;
+        public SM_Project referredPrj;
         public SM_RefCountPrj()
         {
             refCount = 1;

@@ -150,7 +150,7 @@ namespace TelteRex.DesignSmellsNS
         /// </summary>
         private void detectDuplicateAbstractionSmell_IdenticalNames(SM_Type type)
         {
-            if (!type.isDupNameFount())
+            if (!type.isDupNameFound())
             {
                 List<SM_Type> duplicateList = searchDuplicateName(type);
                 if (duplicateList.Count > 0)

@@ -39,8 +39,8 @@ namespace Wellarex.DSM
         {
             foreach (SM_RefCountType refcountInfo in refCountList)
             {
-                int row = refcountInfo.type.getDSMindex();
-                int col = type.getDSMindex();
+                int row = refcountInfo.type.getDSMIndex();
+                int col = type.getDSMIndex();
                 // Indexes that are negative or not below size are skipped rather than written out
                 // of bounds.
                 if (row >= 0 && col >= 0 && row < size && col < size)
@@ -106,7 +106,7 @@ namespace Wellarex.DSM
         {
             foreach (SM_RefCountNs refcountInfo in refCountList)
             {
-                int row = refcountInfo.refferedNs.getDSMIndex();
+                int row = refcountInfo.referredNs.getDSMIndex();
                 int col = ns.getDSMIndex();
                 if (row >= 0 && col >= 0 && row < size && col < size)
                 {
@@ -164,7 +164,7 @@ namespace Wellarex.DSM
         {
             foreach (SM_RefCountPrj refCountInfo in refCountList)
             {
-                int row = refCountInfo.refferedPrj.getDSMIndex();
+                int row = refCountInfo.referredPrj.getDSMIndex();
                 int col = prj.getDSMIndex();
                 if (row >= 0 && col >= 0 && row < size && col < size)
                 {

@@ -245,7 +245,7 @@ namespace Wellarex.DSM
             dsm = new DSM(size);
             foreach (AnalyzedProject aProject in analyzedPrjList)
             {
-                List<SM_RefCountPrj> refCountList = aProject.getProject().getfanOutWithRefCountList();
+                List<SM_RefCountPrj> refCountList = aProject.getProject().getFanOutWithRefCountList();
                 dsm.populateDSM(refCountList, aProject.getProject());
             }
         }
@@ -278,7 +278,7 @@ namespace Wellarex.DSM
             int i = 0;
             foreach (AnalyzedProject aProject in analyzedPrjList)
             {
-                aProject.getProject().setDSMindex(i++);
+                aProject.getProject().setDSMIndex(i++);
             }
             return i;
         }
@@ -292,7 +292,7 @@ namespace Wellarex.DSM
             dsm = new DSM(size);
             foreach (SM_Namespace aNS in prj.getAllNamespaces())
             {
-                List<SM_RefCountNs> refCountList = aNS.getfanOutWithRefCountList();
+                List<SM_RefCountNs> refCountList = aNS.getFanOutWithRefCountList();
                 dsm.populateDSM(refCountList, aNS);
             }
         }
@@ -325,7 +325,7 @@ namespace Wellarex.DSM
             int i = 0;
             foreach (SM_Namespace aNS in prj.getAllNamespaces())
             {
-                aNS.setDSMindex(i++);
+                aNS.setDSMIndex(i++);
             }
             return i;
         }
@@ -338,7 +338,7 @@ namespace Wellarex.DSM
             {
                 foreach (SM_Namespace aNS in aProject.getProject().getAllNamespaces())
                 {
-                    List<SM_RefCountNs> refCountList = aNS.getfanOutWithRefCountList();
+                    List<SM_RefCountNs> refCountList = aNS.getFanOutWithRefCountList();
                     dsm.populateDSM(refCountList, aNS);
                 }
             }
@@ -374,7 +374,7 @@ namespace Wellarex.DSM
             {
                 foreach (SM_Namespace aNS in aProject.getProject().getAllNamespaces())
                 {
-                    aNS.setDSMindex(i++);
+                    aNS.setDSMIndex(i++);
                 }
             }
             return i;
@@ -427,7 +427,7 @@ namespace Wellarex.DSM
             {
                 foreach (SM_Type aType in aNS.getAllTypes())
                 {
-                    aType.setDSMindex(i++);
+                    aType.setDSMIndex(i++);
                 }
             }
             return i;
@@ -509,7 +509,7 @@ namespace Wellarex.DSM
                 {
                     foreach (SM_Type aType in aNS.getAllTypes())
                     {
-                        aType.setDSMindex(i++);
+                        aType.setDSMIndex(i++);
                     }
                 }
             }

@@ -119,9 +119,9 @@ namespace SourceModel
 
         #region DSM
 
-        public void setDSMIndex(int p)
+        public void setDSMIndex(int index)
         {
-            indexDSM = p;
+            indexDSM = index;
         }
 
         /// <summary>

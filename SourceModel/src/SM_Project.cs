@@ -480,10 +480,10 @@ namespace SourceModel
             return false;
         }
 
-        private void reportProgress(int p)
+        private void reportProgress(int percentProgress)
         {
             if (worker != null)
-                worker.ReportProgress(p);
+                worker.ReportProgress(percentProgress);
         }
 
         public List<SM_Namespace> getAllNamespaces()
@@ -524,9 +524,9 @@ namespace SourceModel
         private int dsmIndex = -1;
         private List<SM_RefCountPrj> fanOutPrjWithRefCountList = new List<SM_RefCountPrj>();
 
-        public void setDSMIndex(int p)
+        public void setDSMIndex(int index)
         {
-            dsmIndex = p;
+            dsmIndex = index;
         }
 
         /// <summary>

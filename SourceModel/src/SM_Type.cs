@@ -679,9 +679,9 @@ namespace SourceModel
             }
         }
 
-        public void setDSMIndex(int p)
+        public void setDSMIndex(int index)
         {
-            indexDSM = p;
+            indexDSM = index;
         }
 
 

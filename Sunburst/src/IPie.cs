@@ -89,9 +89,9 @@ namespace Sunburst
     {
         DrawingParams drawParams;
 
-        public TypePie(String p, PieType pieType, DrawingParams drawParams, NamespacePie parent)
+        public TypePie(String text, PieType pieType, DrawingParams drawParams, NamespacePie parent)
         {
-            text = p;
+            this.text = text;
             count = 0;
             ringLevel = 4;
             this.pieType = pieType;

@@ -13,9 +13,9 @@ namespace Sunburst
 
         private DrawingParams drawParams;
 
-        public NamespacePie(String p, PieType pieType, DrawingParams drawParams, SmellPie parent)
+        public NamespacePie(String text, PieType pieType, DrawingParams drawParams, SmellPie parent)
         {
-            text = p;
+            this.text = text;
             count = 0;
             typeList = new List<TypePie>();
 

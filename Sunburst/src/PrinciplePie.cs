@@ -15,9 +15,9 @@ namespace Sunburst
         List<SmellPie> smellsList;
         DrawingParams drawParams;
 
-        public PrinciplePie(string p, DrawingParams drawParams, UserControl control)
+        public PrinciplePie(string text, DrawingParams drawParams, UserControl control)
         {
-            this.text = p;
+            this.text = text;
             this.count = 0;
             this.smellsList = new List<SmellPie>();
             this.ringLevel = 1;

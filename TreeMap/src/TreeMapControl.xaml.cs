@@ -335,10 +335,10 @@ namespace TreeMap
         /// Shrinks by 2 for a 1-pixel inset per side, but only when the result stays above 0, so
         /// tiny sizes are kept unchanged.
         /// </summary>
-        private double adjust(double p)
+        private double adjust(double size)
         {
-            if ((p - 2) > 0) { return p - 2; }
-            return p;
+            if ((size - 2) > 0) { return size - 2; }
+            return size;
         }
 
         /// <summary>

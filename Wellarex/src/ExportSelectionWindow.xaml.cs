@@ -299,9 +299,9 @@ namespace Wellarex
         }
 
         //**************Test Methods***************/
-        public void setFolderName(string p)
+        public void setFolderName(string folderPath)
         {
-            this.folderPath = p;
+            this.folderPath = folderPath;
         }
 
         public void selectAllProjects()

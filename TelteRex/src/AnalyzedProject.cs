@@ -163,9 +163,9 @@ namespace TelteRex
             Preferences.MetricThresholdDTO dto = mts.getStoredMetricThresholdObject();
             // Fifteen metric counts are summed. The same class can add to several of them, so mv
             // counts violations, not classes.
-            this.mv = getMetricVoilationNOF(dto) + getMetricVoilationNOM(dto) + getMetricVoilationNOP(dto) + getMetricVoilationNOPF(dto)
-                + getMetricVoilationNOPM(dto) + getMetricVoilationWMC(dto) + getMetricVoilationLOC(dto) + getMetricVoilationMethodLOC(dto) + getMetricVoilationMethodCC(dto) + getMetricVoilationMethodPC(dto) + getMetricVoilationNC(dto)
-                + getMetricVoilationDIT(dto) + getMetricVoilationLCOM(dto)+getMetricVoilationFanIn(dto)+getMetricVoilationFanOut(dto);
+            this.mv = getMetricViolationNOF(dto) + getMetricViolationNOM(dto) + getMetricViolationNOP(dto) + getMetricViolationNOPF(dto)
+                + getMetricViolationNOPM(dto) + getMetricViolationWMC(dto) + getMetricViolationLOC(dto) + getMetricViolationMethodLOC(dto) + getMetricViolationMethodCC(dto) + getMetricViolationMethodPC(dto) + getMetricViolationNC(dto)
+                + getMetricViolationDIT(dto) + getMetricViolationLCOM(dto)+getMetricViolationFanIn(dto)+getMetricViolationFanOut(dto);
             this.dds = getTotalDetectedDesignSmells();
             // Smell density is design smells per thousand lines, truncated to an int. Example: 12
             // smells in 4000 lines gives 3, and 7 smells in 4000 lines gives 1.
@@ -189,7 +189,7 @@ namespace TelteRex
         /// Each of these violation counters uses a strict greater-than, so a value equal to its
         /// threshold is never a violation.
         /// </summary>
-        internal int getMetricVoilationFanOut(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationFanOut(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -200,7 +200,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationLCOM(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationLCOM(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -211,7 +211,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationDIT(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationDIT(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -222,7 +222,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationNC(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationNC(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -236,7 +236,7 @@ namespace TelteRex
         /// <summary>
         /// Method-level counters iterate method metrics, so one class can add many violations here.
         /// </summary>
-        internal int getMetricVoilationMethodPC(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationMethodPC(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (MethodMetricsItem metrics in prj.getMethodMetricsList())
@@ -247,7 +247,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationMethodCC(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationMethodCC(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (MethodMetricsItem metrics in prj.getMethodMetricsList())
@@ -258,7 +258,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationMethodLOC(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationMethodLOC(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (MethodMetricsItem metrics in prj.getMethodMetricsList())
@@ -324,7 +324,7 @@ namespace TelteRex
 
         public double dupLocPercent { get; set; }
 
-        internal int getMetricVoilationNOF(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationNOF(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -335,7 +335,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationNOM(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationNOM(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -346,7 +346,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationNOP(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationNOP(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -357,7 +357,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationNOPF(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationNOPF(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -368,7 +368,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationNOPM(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationNOPM(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -379,7 +379,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationLOC(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationLOC(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -390,7 +390,7 @@ namespace TelteRex
             return count;
         }
 
-        internal int getMetricVoilationWMC(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationWMC(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -421,7 +421,7 @@ namespace TelteRex
             return prj.getHierarchySmellList().Count;
         }
 
-        internal int getMetricVoilationFanIn(Preferences.MetricThresholdDTO dto)
+        internal int getMetricViolationFanIn(Preferences.MetricThresholdDTO dto)
         {
             int count = 0;
             foreach (ClassMetricsItem metrics in prj.getClassMetricsList())
@@ -454,10 +454,10 @@ namespace TelteRex
             this.computeTotalMetrics();
             // This must run after computeTotalMetrics. It overwrites totalMV with a sum recomputed
             // from the thresholds stored now, replacing the sum of the project mv values.
-            this.computeMetricVoilations();
+            this.computeMetricViolations();
             // The charts read the totals, so each load call has to follow the compute call that
             // fills its fields.
-            this.metricVoilationList = loadMetricVoilationChart();
+            this.metricViolationList = loadMetricViolationChart();
             this.computeTotalDetectedSmells();
             this.detectedSmellsList = loadDetectedSmellsChart(); 
         }
@@ -487,7 +487,7 @@ namespace TelteRex
             }
         }
 
-        private void computeMetricVoilations()
+        private void computeMetricViolations()
         {
             Preferences.MetricThresholds mts = Preferences.MetricThresholds.getInstance();
             // Thresholds are read again here, so if they changed after computeSummary, the
@@ -495,21 +495,21 @@ namespace TelteRex
             Preferences.MetricThresholdDTO dto = mts.getStoredMetricThresholdObject();
             foreach (AnalyzedProjectSummary prj in prjSummaryList)
             {
-                totalMV_NOF += prj.getMetricVoilationNOF(dto);
-                totalMV_NOM += prj.getMetricVoilationNOM(dto);
-                totalMV_NOP += prj.getMetricVoilationNOP(dto);
-                totalMV_NOPF += prj.getMetricVoilationNOPF(dto);
-                totalMV_NOPM += prj.getMetricVoilationNOPM(dto);
-                totalMV_LOC += prj.getMetricVoilationLOC(dto);
-                totalMV_WMC += prj.getMetricVoilationWMC(dto);
-                totalMV_MLOC += prj.getMetricVoilationMethodLOC(dto);
-                totalMV_CC += prj.getMetricVoilationMethodCC(dto);
-                totalMV_PC += prj.getMetricVoilationMethodPC(dto);
-                totalMV_NC += prj.getMetricVoilationNC(dto);
-                totalMV_DIT += prj.getMetricVoilationDIT(dto);
-                totalMV_LCOM += prj.getMetricVoilationLCOM(dto);
-                totalMV_FANIN += prj.getMetricVoilationFanIn(dto);
-                totalMV_FANOUT += prj.getMetricVoilationFanOut(dto);
+                totalMV_NOF += prj.getMetricViolationNOF(dto);
+                totalMV_NOM += prj.getMetricViolationNOM(dto);
+                totalMV_NOP += prj.getMetricViolationNOP(dto);
+                totalMV_NOPF += prj.getMetricViolationNOPF(dto);
+                totalMV_NOPM += prj.getMetricViolationNOPM(dto);
+                totalMV_LOC += prj.getMetricViolationLOC(dto);
+                totalMV_WMC += prj.getMetricViolationWMC(dto);
+                totalMV_MLOC += prj.getMetricViolationMethodLOC(dto);
+                totalMV_CC += prj.getMetricViolationMethodCC(dto);
+                totalMV_PC += prj.getMetricViolationMethodPC(dto);
+                totalMV_NC += prj.getMetricViolationNC(dto);
+                totalMV_DIT += prj.getMetricViolationDIT(dto);
+                totalMV_LCOM += prj.getMetricViolationLCOM(dto);
+                totalMV_FANIN += prj.getMetricViolationFanIn(dto);
+                totalMV_FANOUT += prj.getMetricViolationFanOut(dto);
             }
             totalMV = totalMV_NOF + totalMV_NOM + totalMV_NOP + totalMV_NOPF
                 + totalMV_NOPM + totalMV_LOC + totalMV_WMC + totalMV_MLOC + totalMV_CC + totalMV_PC + totalMV_NC + totalMV_DIT + totalMV_LCOM
@@ -553,26 +553,26 @@ namespace TelteRex
         /// <summary>
         /// Builds one chart entry per metric. Each value is the sum over all projects.
         /// </summary>
-        private List<MetricVoilation> loadMetricVoilationChart()
+        private List<MetricViolation> loadMetricViolationChart()
         {
-            List<MetricVoilation> mvList = new List<MetricVoilation>()
+            List<MetricViolation> mvList = new List<MetricViolation>()
             {
-               new MetricVoilation("NOM",totalMV_NOM),
-               new MetricVoilation("NOPM",totalMV_NOPM),
-               new MetricVoilation("NOF",totalMV_NOF),
-               new MetricVoilation("NOPF",totalMV_NOPF),
-               new MetricVoilation("NOP",totalMV_NOP),
-               new MetricVoilation("LOC",totalMV_LOC),
-               new MetricVoilation("WMC",totalMV_WMC),
-               new MetricVoilation("NC",totalMV_NC),
-               new MetricVoilation("DIT",totalMV_DIT),
+               new MetricViolation("NOM",totalMV_NOM),
+               new MetricViolation("NOPM",totalMV_NOPM),
+               new MetricViolation("NOF",totalMV_NOF),
+               new MetricViolation("NOPF",totalMV_NOPF),
+               new MetricViolation("NOP",totalMV_NOP),
+               new MetricViolation("LOC",totalMV_LOC),
+               new MetricViolation("WMC",totalMV_WMC),
+               new MetricViolation("NC",totalMV_NC),
+               new MetricViolation("DIT",totalMV_DIT),
 
-               new MetricVoilation("MLOC",totalMV_MLOC),
-               new MetricVoilation("CC",totalMV_CC),
-               new MetricVoilation("PC",totalMV_PC),
-               new MetricVoilation("LCOM",totalMV_LCOM),
-               new MetricVoilation("FAN-IN",totalMV_FANIN),
-               new MetricVoilation("FAN-OUT",totalMV_FANOUT)
+               new MetricViolation("MLOC",totalMV_MLOC),
+               new MetricViolation("CC",totalMV_CC),
+               new MetricViolation("PC",totalMV_PC),
+               new MetricViolation("LCOM",totalMV_LCOM),
+               new MetricViolation("FAN-IN",totalMV_FANIN),
+               new MetricViolation("FAN-OUT",totalMV_FANOUT)
             };
 
             return mvList;
@@ -594,7 +594,7 @@ namespace TelteRex
 
         public double totalDupPercent { get; set; }
 
-        public List<MetricVoilation> metricVoilationList { get; set; }
+        public List<MetricViolation> metricViolationList { get; set; }
 
         public List<DetectedDesignSmell> detectedSmellsList { get; set; }
 

@@ -28,7 +28,7 @@ namespace TelteRex
                     projects[i] = Path.Combine(Path.GetDirectoryName(solutionPath), projects[i]);
                 }
 
-                projPathCollection.Add(Path.GetFullPath(projects[i]).ToString());
+                projPathCollection.Add(Path.GetFullPath(projects[i]));
             }
             return projPathCollection;
         }

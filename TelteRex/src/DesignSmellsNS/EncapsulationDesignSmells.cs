@@ -112,8 +112,8 @@ namespace TelteRex.DesignSmellsNS
             // entry.
             for (int j = i + 1; j < typeCheckedList.Count; j++)
             {
-                List<SM_Type> intersetion = intersect(typeCheckedList[i].getAncestors(), typeCheckedList[j].getAncestors());
-                if (intersetion.Count > 0)
+                List<SM_Type> intersection = intersect(typeCheckedList[i].getAncestors(), typeCheckedList[j].getAncestors());
+                if (intersection.Count > 0)
                 {
                     tempList.Add(typeCheckedList[j]);
                     typeCheckedList.Remove(typeCheckedList[j]);

@@ -446,7 +446,7 @@ namespace TelteRex.Export
         {
             try
             {
-                //Retreive analyzedproject with projectName = prj.name; currently not optimized and works at breadth level
+                //Retrieve analyzedproject with projectName = prj.name; currently not optimized and works at breadth level
                 AnalyzedProject analyzedPrj = getAnalyzedProject(prj.name);
 
                 // A project with no analysis result is logged and leaves its sheets untouched.
@@ -627,7 +627,7 @@ namespace TelteRex.Export
                 object missing = System.Reflection.Missing.Value;
                 #endregion
 
-                #region Retreive analyzedproject with projectName = prj.name; currently not optimized and works at breadth level
+                #region Retrieve analyzedproject with projectName = prj.name; currently not optimized and works at breadth level
                 AnalyzedProject analyzedPrj = getAnalyzedProject(prj.name);
 
                 // No workbook is created or saved for a project without an analysis result.

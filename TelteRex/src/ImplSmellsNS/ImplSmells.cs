@@ -230,7 +230,7 @@ namespace TelteRex.ImplSmellsNS
 
         private void detectComplexConditional()
         {
-            List<SM_ConditionInfo> condionsList;
+            List<SM_ConditionInfo> conditionsList;
             ImplSmellItem item;
 
             foreach (SM_Namespace @ns in project.getAllNamespaces())
@@ -239,8 +239,8 @@ namespace TelteRex.ImplSmellsNS
                 {
                     foreach (SM_Method method in @type.getMethodList())
                     {
-                        condionsList = method.getConditionalInfoList();
-                        foreach (SM_ConditionInfo s in condionsList)
+                        conditionsList = method.getConditionalInfoList();
+                        foreach (SM_ConditionInfo s in conditionsList)
                         {
                             if (s.Count >= 3)
                             {

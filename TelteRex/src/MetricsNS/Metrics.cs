@@ -43,12 +43,12 @@ namespace TelteRex.MetricsNS
         }
     }
 
-    public class MetricVoilation
+    public class MetricViolation
     {
-        public MetricVoilation(String p, int p_2)
+        public MetricViolation(String metricName, int metricValue)
         {
-            this.metricName = p;
-            this.metricValue = p_2;
+            this.metricName = metricName;
+            this.metricValue = metricValue;
         }
 
         public string metricName { get; set; }

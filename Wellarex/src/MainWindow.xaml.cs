@@ -909,7 +909,7 @@ namespace Wellarex {
             // The check runs before adding, so up to 16 tabs can be open: with 15 tabs a 16th is
             // added, and with 16 the next one is refused. Callers return on null without changing
             // visibility.
-            if (this.MainTabControl.Items.Count > 15) {
+            if (this.MainTabControl.Items.Count > AppConstants.MAX_TABS) {
                 MessageBox.Show("There are too many tabs open; please close some of them and try again.", "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return null;
             }

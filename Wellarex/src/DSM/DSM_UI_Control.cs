@@ -181,7 +181,7 @@ namespace Wellarex.DSM
             int size = populateDSMInfoInNamespaces();
             // Above 500 items the matrix would need over 250,000 cells, so the build is refused
             // with a message.
-            if (size > 500)
+            if (size > AppConstants.MAX_DSM_NS_THRESHOLD)
             {
                 MessageBox.Show(AppConstants.MSG_TOO_MANY_NS_FOR_DSM, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
@@ -221,7 +221,7 @@ namespace Wellarex.DSM
         {
             // Same 500-item cap as for namespaces, here counted over types across all projects.
             int size = populateDSMInfoInTypes();
-            if (size > 500)
+            if (size > AppConstants.MAX_DSM_TYPES_THRESHOLD)
             {
                 MessageBox.Show(AppConstants.MSG_TOO_MANY_TYPES_FOR_DSM, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;

@@ -13,7 +13,7 @@ namespace WellarexConsole
             Microsoft.Build.Locator.MSBuildLocator.RegisterDefaults();
             WellarexConsole wellarexConsole = new WellarexConsole();
 
-            // Without this check, interpretInputAgrs would receive an empty array, so usage is
+            // Without this check, interpretInputArgs would receive an empty array, so usage is
             // printed and the process stops here.
             if(args.Length == 0)
             {
@@ -24,7 +24,7 @@ namespace WellarexConsole
                 Environment.Exit(1);
             }
 
-            wellarexConsole.interpretInputAgrs(args);
+            wellarexConsole.interpretInputArgs(args);
             wellarexConsole.execute();
 
             Environment.Exit(0);

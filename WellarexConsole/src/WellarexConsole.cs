@@ -31,7 +31,7 @@ namespace WellarexConsole
         private const string EXPORT_XML = "-X";
         private const string EXPORT_CSV = "-C";
         /// <summary>
-        /// Must match the count checked in interpretInputAgrs: input path, mode flag, export path.
+        /// Must match the count checked in interpretInputArgs: input path, mode flag, export path.
         /// </summary>
         private const int MIN_DESIRED_INPUTS = 3;
         private const string PROJECTS = "[Projects]";
@@ -61,7 +61,7 @@ namespace WellarexConsole
         /// Expected form: &lt;.sln path or batch file&gt; &lt;-E|-X|-C|-trend&gt; &lt;export
         /// path&gt;. Extra arguments are ignored.
         /// </summary>
-        internal void interpretInputAgrs(string[] args)
+        internal void interpretInputArgs(string[] args)
         {
             // Fewer than three arguments would make args[1] and args[2] throw below, so the
             // process exits first.
@@ -480,7 +480,7 @@ namespace WellarexConsole
             }
             // A null first argument matches the call in executeTrendMode.
             List<TrendAnalysisUnit> dtoList = trendAnalysis.analyzeProjects_trend(null, batchOptions.selectedProjectsList, batchOptions.exemptProjectList);
-            executeGitTrend_(dtoList);
+            executeTrend(dtoList);
 
         }
 
@@ -489,7 +489,7 @@ namespace WellarexConsole
         /// licence limit is checked on the summed totalLOC of all units after the trend info is
         /// populated.
         /// </summary>
-        private void executeGitTrend_(List<TrendAnalysisUnit> dtoList)
+        private void executeTrend(List<TrendAnalysisUnit> dtoList)
         {
             foreach (TrendAnalysisUnit trendUnit in dtoList)
             {
@@ -833,7 +833,7 @@ namespace WellarexConsole
 
             List<TrendAnalysisUnit> dtoList = trendAnalysis.analyzeProjects_trend(null, batchOptions.solutionList, batchOptions.exemptProjectList);
         
-            executeGitTrend_(dtoList);
+            executeTrend(dtoList);
 
             Logger.getInstance().log("WellarexConsole - Trend analysis Export CSV - End");
         }

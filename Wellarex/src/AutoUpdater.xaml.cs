@@ -18,10 +18,10 @@ namespace Wellarex
         public AutoUpdater()
         {
             InitializeComponent();
-            initilize();
+            initialize();
         }
 
-        private void initilize()
+        private void initialize()
         {
             this.statusText.Text = "Checking the availability of a new version...";
             this.yesButton.Visibility = Visibility.Hidden;

@@ -47,14 +47,14 @@ namespace Wellarex
                 return null; //This is not supposed to happen because this constructor is called only from the Main window with an appropriate solution name
             }
             //Extract the solution name from the complete solution path
-            int lastIndxBckslash = solutionPath.LastIndexOf("\\");
-            if (lastIndxBckslash < 0)
+            int lastBackslashIndex = solutionPath.LastIndexOf("\\");
+            if (lastBackslashIndex < 0)
             {
                 return solutionPath; //Shouldn't happen
             }
             // The kept part still starts with the backslash, which the final Substring(1, ...)
             // drops.
-            string solutionFile = solutionPath.Substring(lastIndxBckslash);
+            string solutionFile = solutionPath.Substring(lastBackslashIndex);
             int lastIndxDot = solutionFile.LastIndexOf(".");
             if (lastIndxDot < 0)
             {

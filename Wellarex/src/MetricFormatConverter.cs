@@ -30,8 +30,7 @@ public class MetricFormatConverter : System.Windows.Data.IValueConverter
         }
         MetricsEnum mEnum = (MetricsEnum)parameter;
 
-        MetricThresholds tholds = MetricThresholds.getInstance();
-        MetricThresholdDTO thresholds = tholds.getStoredMetricThresholdObject();
+        MetricThresholdDTO thresholds = MetricThresholds.getInstance().getStoredMetricThresholdObject();
 
         // The test is strictly greater-than. With a threshold of 10, a value of 10 stays gray and
         // 11 is highlighted.

@@ -94,7 +94,7 @@ namespace Wellarex
         private void setModularizationSmellsSlider(SmellThresholdDTO dto)
         {
             // This slider is display-only. It is fixed at 0, disabled, and never read by
-            // retriveDTO, so nothing set here is saved.
+            // retrieveDTO, so nothing set here is saved.
             brokenSlider.Value = 0;
             brokenSlider.Minimum = 0;
             brokenSlider.Maximum = 1;
@@ -168,7 +168,7 @@ namespace Wellarex
             multifacetedSlider3.Maximum = 20;
 
             // unnecessarySlider, imperativeSlider, duplicateSlider and unutilizedSlider are fixed
-            // and disabled. retriveDTO reads only the "2" sliders and multifacetedSlider, so these
+            // and disabled. retrieveDTO reads only the "2" sliders and multifacetedSlider, so these
             // fixed values never reach the DTO.
             unnecessarySlider.Value = 0;
             unnecessarySlider.Minimum = 0;
@@ -483,7 +483,7 @@ namespace Wellarex
         private void saveSmellsButton_Click(object sender, RoutedEventArgs e)
         {
             // The DTO is built before the try block, so only the save itself is guarded.
-            SmellThresholdDTO newUserDTO = retriveDTO();
+            SmellThresholdDTO newUserDTO = retrieveDTO();
             try
             {
                 SmellThresholds.getInstance().saveDTO(newUserDTO);
@@ -505,7 +505,7 @@ namespace Wellarex
             this.Close();
         }
 
-        private SmellThresholdDTO retriveDTO()
+        private SmellThresholdDTO retrieveDTO()
         {
             // Every threshold except MUL_ABS_Threshold is cast to int, which truncates rather than
             // rounds. A slider at 12.7 is saved as 12. MUL_ABS_Threshold keeps the fractional

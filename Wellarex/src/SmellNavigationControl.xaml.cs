@@ -48,10 +48,10 @@ namespace Wellarex
         /// </summary>
         internal void populateDesignSmells()
         {
-            pupulateSunburst();
+            populateSunburst();
         }
 
-        private void pupulateSunburst()
+        private void populateSunburst()
         {
             // This stores a reference to the same list, not a copy. Every query below filters from
             // this full list, so each pick replaces the previous filter instead of narrowing it

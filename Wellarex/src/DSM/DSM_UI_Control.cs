@@ -522,24 +522,24 @@ namespace Wellarex.DSM
         /// </summary>
         private void ClassList_ScrollChanged(object sender, System.Windows.Controls.ScrollChangedEventArgs e)
         {
-            ScrollViewer scv1 = GetDescendantByType(rowHeader, typeof(ScrollViewer)) as ScrollViewer;
-            ScrollViewer scv2 = GetDescendantByType(dataMatrix, typeof(ScrollViewer)) as ScrollViewer;
-            scv2.ScrollToVerticalOffset(scv1.VerticalOffset);
+            ScrollViewer sourceScrollViewer = GetDescendantByType(rowHeader, typeof(ScrollViewer)) as ScrollViewer;
+            ScrollViewer targetScrollViewer = GetDescendantByType(dataMatrix, typeof(ScrollViewer)) as ScrollViewer;
+            targetScrollViewer.ScrollToVerticalOffset(sourceScrollViewer.VerticalOffset);
         }
 
         /// <summary>
         /// Scrolls other scrollviewers
         /// </summary>
-        private void lbx1_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        private void dataMatrix_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             //Vertical Scroll
             if (e.VerticalChange != 0)
             {
                 // The matrix drives both headers: its vertical offset goes to the row header,
                 // whose own scrollbar is hidden.
-                ScrollViewer scv1 = GetDescendantByType(dataMatrix, typeof(ScrollViewer)) as ScrollViewer;
-                ScrollViewer scv2 = GetDescendantByType(rowHeader, typeof(ScrollViewer)) as ScrollViewer;
-                scv2.ScrollToVerticalOffset(scv1.VerticalOffset);
+                ScrollViewer sourceScrollViewer = GetDescendantByType(dataMatrix, typeof(ScrollViewer)) as ScrollViewer;
+                ScrollViewer targetScrollViewer = GetDescendantByType(rowHeader, typeof(ScrollViewer)) as ScrollViewer;
+                targetScrollViewer.ScrollToVerticalOffset(sourceScrollViewer.VerticalOffset);
             }
 
             //Horizontal Scroll
@@ -547,9 +547,9 @@ namespace Wellarex.DSM
             {
                 // The column header cannot scroll by itself, since its horizontal bar is hidden,
                 // so it follows the matrix here.
-                ScrollViewer scv1 = GetDescendantByType(dataMatrix, typeof(ScrollViewer)) as ScrollViewer;
-                ScrollViewer scv2 = GetDescendantByType(columnHeader, typeof(ScrollViewer)) as ScrollViewer;
-                scv2.ScrollToHorizontalOffset(scv1.HorizontalOffset);
+                ScrollViewer sourceScrollViewer = GetDescendantByType(dataMatrix, typeof(ScrollViewer)) as ScrollViewer;
+                ScrollViewer targetScrollViewer = GetDescendantByType(columnHeader, typeof(ScrollViewer)) as ScrollViewer;
+                targetScrollViewer.ScrollToHorizontalOffset(sourceScrollViewer.HorizontalOffset);
             }
         }
 

@@ -33,10 +33,5 @@ namespace Wellarex
         {
             Process.Start(new ProcessStartInfo(((System.Windows.Documents.Hyperlink)sender).NavigateUri.ToString()) { UseShellExecute = true });
         }
-
-        private void Hyperlink_Click_1(object sender, RoutedEventArgs e)
-        {
-            Process.Start(new ProcessStartInfo(((System.Windows.Documents.Hyperlink)sender).NavigateUri.ToString()) { UseShellExecute = true });
-        }
     }
 }

@@ -900,7 +900,7 @@ namespace Wellarex {
         }
 
         private TabItem createNewSummaryTabItem(String headerText) {
-            TabItem newTabItem = createNewTabItemX(headerText, false);
+            TabItem newTabItem = createClosableTabItem(headerText, false);
             this.SummaryTabControl.Items.Add(newTabItem);
             return newTabItem;
         }
@@ -914,12 +914,12 @@ namespace Wellarex {
                 return null;
             }
 
-            TabItem newTabItem = createNewTabItemX(headerText, true);
+            TabItem newTabItem = createClosableTabItem(headerText, true);
             this.MainTabControl.Items.Add(newTabItem);
             return newTabItem;
         }
 
-        private TabItem createNewTabItemX(String headerText, bool isMainTabControlItem) {
+        private TabItem createClosableTabItem(String headerText, bool isMainTabControlItem) {
             TabItem newTabItem = new TabItem();
 
             StackPanel headerPanel = new StackPanel();
@@ -1183,15 +1183,15 @@ namespace Wellarex {
                 smellsList.AddRange(prj.getHierarchySmellList());
             }
             SmellNavigationControl navCtrl = new SmellNavigationControl(this, smellsList);
-            // The worker thread does no population itself. doWork hands it straight back to the UI
+            // The worker thread does no population itself. populateAndShowDesignSmells hands it straight back to the UI
             // thread through Dispatcher.Invoke, because SmellNavigationControl and the tab are UI
             // objects. This handler returns first, so the tab appears empty and is filled once the
             // queued delegate runs.
-            Thread t = new Thread(doWork);
+            Thread t = new Thread(populateAndShowDesignSmells);
             t.Start(navCtrl);
         }
 
-        private void doWorkImpl(object obj) {
+        private void populateAndShowImplSmells(object obj) {
             ImplSmellNavigationControl navCtrl = (ImplSmellNavigationControl)obj;
 
             this.Dispatcher.Invoke((Action)delegate()
@@ -1225,7 +1225,7 @@ namespace Wellarex {
             });
         }
 
-        private void doWork(object obj) {
+        private void populateAndShowDesignSmells(object obj) {
             SmellNavigationControl navCtrl = (SmellNavigationControl) obj;
 
             this.Dispatcher.Invoke((Action)delegate() 
@@ -1502,7 +1502,7 @@ namespace Wellarex {
             ImplSmellNavigationControl navCtrl = new ImplSmellNavigationControl(this, smellsList);
             // The same pattern as the design smells menu: the thread only marshals populateSmells
             // back to the UI thread, and the tab is filled after this handler returns.
-            Thread t = new Thread(doWorkImpl);
+            Thread t = new Thread(populateAndShowImplSmells);
             t.Start(navCtrl);
         }
 

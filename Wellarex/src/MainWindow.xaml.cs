@@ -1183,10 +1183,10 @@ namespace Wellarex {
                 smellsList.AddRange(prj.getHierarchySmellList());
             }
             SmellNavigationControl navCtrl = new SmellNavigationControl(this, smellsList);
-            // The worker thread does no population itself. populateAndShowDesignSmells hands it straight back to the UI
-            // thread through Dispatcher.Invoke, because SmellNavigationControl and the tab are UI
-            // objects. This handler returns first, so the tab appears empty and is filled once the
-            // queued delegate runs.
+            // The worker thread does no population itself. populateAndShowDesignSmells hands it
+            // straight back to the UI thread through Dispatcher.Invoke, because
+            // SmellNavigationControl and the tab are UI objects. This handler returns first, so the
+            // tab appears empty and is filled once the queued delegate runs.
             Thread t = new Thread(populateAndShowDesignSmells);
             t.Start(navCtrl);
         }

@@ -9,7 +9,7 @@ using System.Windows.Media;
 using PieMetricChart;
 using TelteRex;
 using TelteRex.MetricsNS;
-using Utils = IxteNor;
+using IxteNor;
 using System.Globalization;
 
 namespace Wellarex
@@ -813,9 +813,9 @@ namespace Wellarex
         /// </summary>
         public DSGridFormatConverter()
         {
-            redBrush = Utils.BrushUtils.getBrush(255, 241, 148, 138, 203, 67, 53);
-            oraBrush = Utils.BrushUtils.getBrush(255, 250, 215, 160, 243, 156, 18);
-            greBrush = Utils.BrushUtils.getBrush(255, 171, 235, 198, 40, 180, 99);
+            redBrush = BrushUtils.getBrush(255, 241, 148, 138, 203, 67, 53);
+            oraBrush = BrushUtils.getBrush(255, 250, 215, 160, 243, 156, 18);
+            greBrush = BrushUtils.getBrush(255, 171, 235, 198, 40, 180, 99);
         }
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

@@ -17,7 +17,7 @@ using Wellarex.DSM;
 using TelteRex.MetricsNS;
 using TelteRex.Licensing;
 using SourceModel;
-using Utils = IxteNor;
+using IxteNor;
 
 namespace Wellarex {
     ///<summary>
@@ -74,7 +74,7 @@ namespace Wellarex {
             // completes, and LicenseType is never set for an invalid licence.
             if (!license.verify()) {
                 MessageBox.Show("The application could not find a valid license or the license has expired.", "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log("The application could not find a valid license or the license has expired.");
+                Logger.getInstance().log("The application could not find a valid license or the license has expired.");
                 Environment.Exit(1);
             }
 
@@ -106,7 +106,7 @@ namespace Wellarex {
             // after an incomplete one.
             if (analyzedPrjList == null || analyzedPrjList.Count == 0) {
                 MessageBox.Show("Please analyze the projects first and then exercise this feature.", "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log("Please analyze the projects first and then exercise this feature.");
+                Logger.getInstance().log("Please analyze the projects first and then exercise this feature.");
                 return;
             }
 
@@ -210,7 +210,7 @@ namespace Wellarex {
             showAnalyzedProjects(appManager.AnalyzedPrjList);
             if (appManager.LicenseType.Equals(LicenseType.Trial) && appManager.TotalLOC > 50000) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 appManager.IsRestrictedFunctionality = true;
             }
 
@@ -316,7 +316,7 @@ namespace Wellarex {
         private void hotspotItem_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             // The project is read from the selected tree item rather than from sender. This relies
@@ -512,7 +512,7 @@ namespace Wellarex {
         private void implSmellsItem_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             AnalyzedProject prj = (AnalyzedProject)((TreeViewItem)MainTreeView.SelectedItem).Tag;
@@ -627,7 +627,7 @@ namespace Wellarex {
         private void designSmellsItem_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             AnalyzedProject prj = (AnalyzedProject)((TreeViewItem)MainTreeView.SelectedItem).Tag;
@@ -677,7 +677,7 @@ namespace Wellarex {
         private void methodMetricsItem_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             AnalyzedProject prj = (AnalyzedProject)((TreeViewItem)MainTreeView.SelectedItem).Tag;
@@ -831,7 +831,7 @@ namespace Wellarex {
         private void classMetricsItemDoubleClick(object sender, MouseButtonEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             AnalyzedProject prj = (AnalyzedProject)((TreeViewItem)MainTreeView.SelectedItem).Tag;
@@ -1123,7 +1123,7 @@ namespace Wellarex {
             // leaves an empty list.
             if (analyzedPrjList == null || analyzedPrjList.Count == 0) {
                 MessageBox.Show("Please select a solution file first and analyze the projects, then attempt to export the analyzed information.", "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log("Please select a solution file first and analyze the projects, then attempt to export the analyzed information.");
+                Logger.getInstance().log("Please select a solution file first and analyze the projects, then attempt to export the analyzed information.");
                 return;
             }
 
@@ -1131,7 +1131,7 @@ namespace Wellarex {
             // different message constant from the LOC restriction.
             if (appManager.LicenseType.Equals(LicenseType.Trial)) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL_VERSION, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL_VERSION);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL_VERSION);
                 return;
             }
 
@@ -1150,7 +1150,7 @@ namespace Wellarex {
         private void designSmellMenu_Click(object sender, RoutedEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
 
@@ -1244,7 +1244,7 @@ namespace Wellarex {
         private void hotspotMenu_Click(object sender, RoutedEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             
@@ -1345,7 +1345,7 @@ namespace Wellarex {
         private void classMetricsMenu_Click(object sender, RoutedEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             
@@ -1387,7 +1387,7 @@ namespace Wellarex {
         private void methodMetricsMenu_Click(object sender, RoutedEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             
@@ -1472,7 +1472,7 @@ namespace Wellarex {
         private void implSmellMenu_Click(object sender, RoutedEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             
@@ -1631,7 +1631,7 @@ namespace Wellarex {
         private void isTrendTreeViewItemDoubleClick(object sender, MouseButtonEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             // The view is built once and reused when its tab is closed and reopened. The grid
@@ -1667,7 +1667,7 @@ namespace Wellarex {
         private void dsTrendTreeViewItemDoubleClick(object sender, MouseButtonEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
 
@@ -1758,7 +1758,7 @@ namespace Wellarex {
         private void designSmellTreemapMenu_Click(object sender, RoutedEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
 
@@ -1797,7 +1797,7 @@ namespace Wellarex {
         private void implSmellTreemapMenu_Click(object sender, RoutedEventArgs e) {
             if (appManager.IsRestrictedFunctionality) {
                 MessageBox.Show(AppConstants.LIMITED_FUNCTIONALITY_TRIAL, "Wellarex", MessageBoxButton.OK, MessageBoxImage.Warning);
-                Utils.Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
+                Logger.getInstance().log(AppConstants.LIMITED_FUNCTIONALITY_TRIAL);
                 return;
             }
             treemapImplView = new Treemap(TreeMap.SmellScope.IMPL, appManager);

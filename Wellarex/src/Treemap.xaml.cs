@@ -7,9 +7,9 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using SourceModel;
-using SM = SourceModel;
 using TelteRex;
-using BE = TelteRex;
+using TelteRex.DesignSmellsNS;
+using TelteRex.ImplSmellsNS;
 
 
 namespace Wellarex
@@ -20,8 +20,8 @@ namespace Wellarex
     public partial class Treemap : UserControl
     {
         TreeMap.SmellScope smellScope;
-        BE.AppManager appManager;
-        public Treemap(TreeMap.SmellScope smellScope, BE.AppManager appManager)
+        AppManager appManager;
+        public Treemap(TreeMap.SmellScope smellScope, AppManager appManager)
         {
             InitializeComponent();
             this.smellScope = smellScope;
@@ -255,13 +255,13 @@ namespace Wellarex
             if (smellScope.Equals(TreeMap.SmellScope.DESIGN) || smellScope.Equals(TreeMap.SmellScope.ALL))
             {
 
-                List<BE.DesignSmellsNS.DesignSmellItem> list = new List<BE.DesignSmellsNS.DesignSmellItem>();
+                List<DesignSmellItem> list = new List<DesignSmellItem>();
                 list.AddRange(project.getAbstractionSmellList());
                 list.AddRange(project.getEncapsulationSmellList());
                 list.AddRange(project.getModularizationSmellList());
                 list.AddRange(project.getHierarchySmellList());
 
-                foreach (BE.DesignSmellsNS.DesignSmellItem item in list)
+                foreach (DesignSmellItem item in list)
                 {
                     TreeMap.LeafEntity leafEntity = searchClass(item.namespaceName, item.className, tempList);
                     if (leafEntity != null)
@@ -273,7 +273,7 @@ namespace Wellarex
 
             if (smellScope.Equals(TreeMap.SmellScope.IMPL) || smellScope.Equals(TreeMap.SmellScope.ALL))
             {
-                foreach (BE.ImplSmellsNS.ImplSmellItem item in project.getImplSmellList())
+                foreach (ImplSmellItem item in project.getImplSmellList())
                 {
                     TreeMap.LeafEntity leafEntity = searchClass(item.namespaceName, item.className, tempList);
                     if (leafEntity != null)
@@ -310,7 +310,7 @@ namespace Wellarex
         private void createCompositeStructure(List<TreeMap.CompositeEntity> list, AnalyzedProject project)
         {
             TreeMap.CompositeEntity entity;
-            foreach (SM.SM_Namespace ns in project.getProject().getAllNamespaces())
+            foreach (SM_Namespace ns in project.getProject().getAllNamespaces())
             {
                 entity = new TreeMap.CompositeEntity();
                 entity.Name = ns.getName();
@@ -320,7 +320,7 @@ namespace Wellarex
             }
 
         }
-        private void populateCompositeEntity(TreeMap.CompositeEntity entity, SM.SM_Namespace ns)
+        private void populateCompositeEntity(TreeMap.CompositeEntity entity, SM_Namespace ns)
         {
             List<TreeMap.LeafEntity> leafList = new List<TreeMap.LeafEntity>();
             TreeMap.LeafEntity leadEntity;

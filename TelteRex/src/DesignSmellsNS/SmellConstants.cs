@@ -174,11 +174,11 @@ namespace TelteRex.DesignSmellsNS
 
     public class SmellDescriptionItem
     {
-        public SmellDescriptionItem(string p1, string p2, string p3)
+        public SmellDescriptionItem(string smellName, string causeDescription, string instances)
         {
-            this.smellName = p1;
-            this.causeDescription = p2;
-            this.instances = p3;
+            this.smellName = smellName;
+            this.causeDescription = causeDescription;
+            this.instances = instances;
         }
 
         public string smellName { get; set; }

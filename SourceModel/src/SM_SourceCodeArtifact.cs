@@ -128,13 +128,6 @@ namespace SourceModel
             string key = sourceFile.getFilename() + ":" + node.ToString();
             if (HashTable.query(key))
                 return null;
-            if (node is SimpleType)
-            {
-                SimpleType simpleTypeNode = (SimpleType)node;
-                String type = simpleTypeNode.ToTypeReference().GetType().ToString();
-                String ss = simpleTypeNode.ToTypeReference().GetType().Namespace;
-            }
-
             SyntaxTree syntaxTree = sourceFile.getSyntaxTree();
             // The syntax tree is converted again on every call, and a new resolver is created for
             // each compilation tried.

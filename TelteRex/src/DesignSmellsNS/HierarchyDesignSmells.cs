@@ -192,7 +192,7 @@ namespace TelteRex.DesignSmellsNS
 
             if (!returnString.Equals(""))
             {
-                returnString = returnString + " (in method \"" + method.getName() + "\" of class \"" + ((SM_SourceCodeArtifact)method.getClass()).getName() + "\").";
+                returnString = returnString + " (in method \"" + method.getName() + "\" of class \"" + method.getClass().getName() + "\").";
             }
             return returnString;
         }

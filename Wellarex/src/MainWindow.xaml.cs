@@ -1194,7 +1194,7 @@ namespace Wellarex {
         private void populateAndShowImplSmells(object obj) {
             ImplSmellNavigationControl navCtrl = (ImplSmellNavigationControl)obj;
 
-            this.Dispatcher.Invoke((Action)delegate()
+            this.Dispatcher.Invoke(delegate()
             {
                 navCtrl.populateSmells();
                 this.showAllImplSmells(navCtrl);
@@ -1205,7 +1205,7 @@ namespace Wellarex {
         /// Dispatcher, and it writes into the tab held by tabItemImpl.
         /// </summary>
         internal void showAllImplSmells(ImplSmellNavigationControl smellNavigation) {
-            this.Dispatcher.Invoke((Action)delegate() {
+            this.Dispatcher.Invoke(delegate() {
                 tabItemImpl.Content = smellNavigation;
                 tabItemImpl.Focus();
                 this.showEmptyDoc();
@@ -1217,7 +1217,7 @@ namespace Wellarex {
         /// into the tab held by the tabItem field, set by designSmellMenu_Click.
         /// </summary>
         internal void showAllSmells(SmellNavigationControl smellNavigation) {
-            this.Dispatcher.Invoke((Action)delegate()
+            this.Dispatcher.Invoke(delegate()
             {
                 tabItem.Content = smellNavigation;
                 tabItem.Focus();
@@ -1228,7 +1228,7 @@ namespace Wellarex {
         private void populateAndShowDesignSmells(object obj) {
             SmellNavigationControl navCtrl = (SmellNavigationControl) obj;
 
-            this.Dispatcher.Invoke((Action)delegate() 
+            this.Dispatcher.Invoke(delegate() 
             {
                 navCtrl.populateDesignSmells();
                 this.showAllSmells(navCtrl);

@@ -807,15 +807,15 @@ namespace Wellarex
     /// </summary>
     class DSGridFormatConverter : IValueConverter
     {
-        System.Windows.Media.LinearGradientBrush greBrush, redBrush, oraBrush;
+        System.Windows.Media.LinearGradientBrush greenBrush, redBrush, orangeBrush;
         /// <summary>
         /// The three brushes are built once and shared by every cell this converter colours.
         /// </summary>
         public DSGridFormatConverter()
         {
             redBrush = BrushUtils.getBrush(255, 241, 148, 138, 203, 67, 53);
-            oraBrush = BrushUtils.getBrush(255, 250, 215, 160, 243, 156, 18);
-            greBrush = BrushUtils.getBrush(255, 171, 235, 198, 40, 180, 99);
+            orangeBrush = BrushUtils.getBrush(255, 250, 215, 160, 243, 156, 18);
+            greenBrush = BrushUtils.getBrush(255, 171, 235, 198, 40, 180, 99);
         }
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -827,9 +827,9 @@ namespace Wellarex
                 case TelteRex.DesignSmellsNS.SmellStatus.Introduced:
                     return redBrush;
                 case TelteRex.DesignSmellsNS.SmellStatus.Remained:
-                    return oraBrush;
+                    return orangeBrush;
                 case TelteRex.DesignSmellsNS.SmellStatus.Removed:
-                    return greBrush;
+                    return greenBrush;
                 // Any status without its own case gets the same brush as an unjustified
                 // introduction.
                 default:
